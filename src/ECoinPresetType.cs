@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Preset layouts for placing coins.
+/// </summary>
+public enum ECoinPresetType
+{
+	STRAIGHT,
+	JUMP,
+	HORIZONTAL_WAVE
+};

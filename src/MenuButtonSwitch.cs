@@ -1,0 +1,20 @@
+using UnityEngine;
+
+
+[AddComponentMenu("Menu/Basics/Switch Button")]
+public class MenuButtonSwitch : MenuButton 
+{
+	void Start () 
+    {
+	
+	}
+
+    public override void OnTouch()
+    {
+        // Each touch flips the marked state, so the button acts as an on/off toggle.
+        if (!Marked)
+            Mark();
+        else
+            Unmark();
+    }
+}

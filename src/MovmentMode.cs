@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Movement modes of the player.
+/// </summary>
+public enum MovmentMode
+{
+    Run,
+	Fly,
+    Swim
+}
