@@ -41,7 +41,7 @@ public class CharacterChangeButton : MenuButton
         timeToUnclick = defaultUnclickTime;
         Mark();
         Glow.active = true;
-        if (type == ChangeDirection.Next)
+        if (type == ChangeDirection.EAT_FORWARD)
         {
             characters.Next();
         } 

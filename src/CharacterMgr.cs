@@ -7,12 +7,12 @@ public class CharacterMgr : MonoBehaviour
 
 	public GameObject[] characters;
 	public int activeCharacter;
-	public CharacterAnimations Animations;
+	public MecanimController Animations;
 	
 	// Use this for initialization
 	void Awake ()
 	{
-		Animations = GetComponent<CharacterAnimations>();
+		Animations = GetComponent<MecanimController>();
 	}
 	
 	// Use this for initialization

@@ -90,7 +90,7 @@ public class GameManager : SingletonBehaviour<GameManager>
     private void OnDestroy()
     {
         Debug.Log("Coins:" + Hud.Coins);
-        UserData.Coins += Hud.Coins;
+        UserData.coins += Hud.Coins;
         UserData.raceCoins = Hud.Coins;
         UserData.racePoints = Hud.Score;
 

@@ -128,8 +128,9 @@ public class ItemController : MenuButton
             UserData.coins -= Cost;
         }
 
-        // Coin packs go through the purchase manager; other items are applied and saved locally.
-        if (itemType == EItemType.EIT_COINPACK_1 || itemType == EItemType.EIT_COINPACK_2 || itemType == EItemType.EIT_COINPACK_3 || itemType == EItemType.EIT_COINPACK_4)
+        // Coin packs and diamonds go through the purchase manager; other items are applied and saved
+        // locally.
+        if (itemType == EItemType.EIT_COINPACK_1 || itemType == EItemType.EIT_COINPACK_2 || itemType == EItemType.EIT_COINPACK_3 || itemType == EItemType.EIT_COINPACK_4 || itemType == EItemType.EIT_DIAMONDS)
         {
             Debug.Log("Buying2: " + ((int)itemType - 2000));
             PurchasesManager.Buy1(itemType);

@@ -57,7 +57,7 @@ public class ItemShopScrollButton : MenuButton
 		{
             if (animNames[i].Equals(animDataHolder.currentAnimationName))
             {
-                if (type == EAnimsType.NEXT)
+                if (type == EAnimsType.EAT_FORWARD)
                 {
                     if (i == animNames.Length - 1)
                     {

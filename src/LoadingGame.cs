@@ -89,6 +89,7 @@ public class LoadingGame : SingletonBehaviour<LoadingGame>
 		else{
 			asyncLevel = Application.LoadLevelAsync("GameScene");
 		}
+		asyncLevel.allowSceneActivation = false;
 		
 		yield return asyncLevel;
 	}

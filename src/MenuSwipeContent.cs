@@ -113,9 +113,9 @@ public class MenuSwipeContent : Touchable
     }
     private void SetBarPosition(float targetZ)
     {
-        // targetZ is divided by the full range and not shifted by minOffset. With -2..2, z = 2
-        // gives ratio 0.5, so the bar's position depends on offsets that are symmetric about zero.
-        float ratio = targetZ / (maxOffset - minOffset);
+        // The ratio is the share of the range above minOffset: with -2..2, z = 2 gives 1 and z = -2
+        // gives 0, so the bar stays between barMinOffset and barMaxOffset.
+        float ratio = (targetZ - minOffset) / (maxOffset - minOffset);
         Vector3 pos = BarTransform.localPosition;
         pos.z = barMinOffset + ((barMaxOffset - barMinOffset) * (1 - ratio));
         BarTransform.localPosition = pos;

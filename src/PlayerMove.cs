@@ -271,6 +271,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
     private Vector3 triggerPosition = Vector3.zero;
     private Quaternion trackRotation = Quaternion.identity;
     public float boostSpeedUp = 2f;
+    private TouchManager touchManager;
 
     public float getup(int p) {
         // up is centred on its middle element, so p may range from -Length/2 to +Length/2; e.g.
@@ -293,7 +294,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
         collisions.ExitTrigerEnterEvent += OnExitTriggerEnter;
         collisions.ExitTrigerExitEvent += OnExitTriggerExit;
         SingletonBehaviour<WorldManager>.Instance.OnNodeEnd += new WorldManager.WorldEventHandler(OnNodeChange);
-
+        touchManager = new TouchManager();
     }
 
     void Start() {
@@ -955,7 +956,41 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
         else
             return currentSpline;
     }
+    /// <summary>
+    /// Reads the touches once a frame. During a run the first frame of a swipe moves, jumps or
+    /// rolls, and a double tap uses an immortality charge.
+    /// </summary>
     void Controls() {
+        touchManager.Update();
+        if (SingletonBehaviour<GameManager>.Instance.State != GameManager.EGameState.Run)
+            return;
+        foreach (TouchManager.FingerInfo finger in touchManager.Fingers) {
+            switch (finger.SwipeDirectionBegin) {
+                case TouchManager.SwipeDirection.Left: GoLeft(); break;
+                case TouchManager.SwipeDirection.Right: GoRight(); break;
+                case TouchManager.SwipeDirection.Up: Jump(); break;
+                case TouchManager.SwipeDirection.Down: Down(); break;
+            }
+            if (finger.IsDoubleTap)
+                SingletonBehaviour<CharacterManager>.Instance.AddPowerUp(CollectableManager.PowerUpType.Immortality);
+        }
+    }
+    /// <summary>
+    /// Plays the salto of a strong jump once it is under way.
+    /// </summary>
+    void JumpAnimation() {
+        _animation.PlaySalto();
+    }
+    /// <summary>
+    /// Tips the character model forward into the manhole over half a second.
+    /// </summary>
+    IEnumerator RotateCharacter() {
+        float timer = 0;
+        while (timer < 0.5f) {
+            timer += Time.deltaTime;
+            CharacterModelBox.localRotation = Quaternion.Slerp(orginalRotation, orginalRotation * Quaternion.AngleAxis(90f, Vector3.right), timer / 0.5f);
+            yield return 0;
+        }
     }
     /// <summary>
     /// Player jump on command.

@@ -26,7 +26,7 @@ public class PurchasesManager : MonoBehaviour
 		
         if (!eventSet)
         {
-            GoogleIABManager.consumePurchaseSucceededEvent += GoogleIABManager_purchaseSucceededEvent;
+            GoogleIABManager.purchaseSucceededEvent += GoogleIABManager_purchaseSucceededEvent;
             GoogleIABManager.purchaseFailedEvent += GoogleIABManager_PurchaseFailedEvent;
             eventSet = true;
         }
@@ -41,7 +41,7 @@ public class PurchasesManager : MonoBehaviour
     void GoogleIABManager_PurchaseFailedEvent(string obj)
     {
         Debug.Log("|" + obj + "|");
-        if (Application.loadedLevelName != "menu_new2")
+        if (SingletonBehaviour<GameManager>.Instance.State != GameManager.EGameState.MainMenu)
         {
 			GameManager.LoadMenu();
         }
@@ -95,7 +95,7 @@ public class PurchasesManager : MonoBehaviour
 				GoogleIAB.consumeProduct(trans.productId);
 				break;
 			case "diamond" :
-		        if (Application.loadedLevelName == "menu_new2")
+		        if (SingletonBehaviour<GameManager>.Instance.State == GameManager.EGameState.MainMenu)
 		        {
                     UserData.Load();
 		            diam = UserData.upgradeLevel_diamonds;

@@ -1,0 +1,26 @@
+using System;
+using UnityEngine;
+
+namespace Example
+{
+    /// <summary>
+    /// Starts the game as the engine would: registers the scenes, loads scene 0, then runs the
+    /// commands typed on standard input (see shared/JOBS.md) until the input ends.
+    /// The saved game goes to the file named by GAME_PREFS (default: playerprefs.txt here);
+    /// GAME_LOG=1 shows the game's own log on standard error.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            Host.Quiet = Environment.GetEnvironmentVariable("GAME_LOG") != "1";
+            Host.PlayerPrefsPath = Environment.GetEnvironmentVariable("GAME_PREFS") ?? "playerprefs.txt";
+            Scenes.Register();
+            Host.Start();
+            string line;
+            while ((line = Console.ReadLine()) != null)
+                Commands.Execute(line, Console.Out);
+            return 0;
+        }
+    }
+}

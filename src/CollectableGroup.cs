@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CollectableGroup
+{
+    public enum GroupPosition
+    {
+        Left,
+        Middle,
+        Right
+    }
+}
