@@ -161,6 +161,10 @@ namespace Example
                 s.Add("pos=" + player.pos.ToString("0.0", Inv));
                 s.Add("speed=" + player.speed.ToString("0.00", Inv));
                 s.Add(player.IsDead ? "dead" : "alive");
+                if (player.isJumping)
+                    s.Add("jumping");
+                if (player.isRolling)
+                    s.Add("rolling");
             }
             WorldManager world = (WorldManager)UnityEngine.Object.FindObjectOfType(typeof(WorldManager));
             if (world != null && world.currentNode != null)

@@ -23,17 +23,20 @@ namespace Example
             Host.SetLayerName(PlayerLayer, "Player");
             Host.SetLayerName(PartLayer, "PlayerParts");
             Host.SetLayerName(MagnetLayer, "Magnet");
+            Host.SetLayerName(TrackLayer, "Track");
             Host.SetLayerName(24, "Character");
             Host.SetLayerName(25, "Swiatlo");
             // Ground rays find the track, not pickups or triggers; the player's parts feel
-            // obstacles only; the magnet feels pickups only; nothing in the world touches the UI.
+            // obstacles only (the surface part the tops of obstacles, not the floor); the magnet
+            // feels pickups only; nothing in the world touches the UI.
             Physics.queriesHitTriggers = false;
+            Physics.IgnoreLayerCollision(PartLayer, TrackLayer);
             Physics.IgnoreLayerCollision(PartLayer, PickupLayer);
             Physics.IgnoreLayerCollision(PartLayer, PlayerLayer);
             Physics.IgnoreLayerCollision(MagnetLayer, 0);
             Physics.IgnoreLayerCollision(MagnetLayer, PlayerLayer);
             Physics.IgnoreLayerCollision(MagnetLayer, PartLayer);
-            foreach (int layer in new[] { 0, PickupLayer, PlayerLayer, PartLayer, MagnetLayer })
+            foreach (int layer in new[] { 0, TrackLayer, PickupLayer, PlayerLayer, PartLayer, MagnetLayer })
                 Physics.IgnoreLayerCollision(UiLayer, layer);
 
             Host.RegisterScene(0, "LoadingScene", LoadingScene);
@@ -157,6 +160,7 @@ namespace Example
             player.AddComponent<SplinePositioning>().position = 5;
             move.CharacterPosition = position.transform;
             move.currentSpline = 1;
+            move.gravityDamping = -125;
             move.CameraLookAtSpline = 1;
             move.ImmportalParticles = Particles("ImmortalParticles", player.transform);
             GameObject shadow = Obj("PlaneShadow", null, new Vector3(0, 0.01f, -10));
@@ -274,6 +278,7 @@ namespace Example
             spline.AddComponent<MeshFilter>().sharedMesh = lanes;
             spline.AddComponent<ImportSpline>();
             GameObject floor = Obj("Ground", segment.transform);
+            floor.layer = TrackLayer;
             BoxCollider box = floor.AddComponent<BoxCollider>();
             box.center = new Vector3(0, -0.5f, 0);
             box.size = floorSize;
@@ -330,16 +335,16 @@ namespace Example
         }
 
         /// <summary>
-        /// The obstacles of the hard straight: a full block on lane 0, a low block on lane 2, a
-        /// tower that fires on lane 2 and a moving obstacle that slides into lane 0.
+        /// The obstacles of the hard straight, the middle lane left free: on lane 2 a low block, then
+        /// a tower's bullet; on lane 0 a moving obstacle, then a full block.
         /// </summary>
         static void Obstacles(GameObject segment)
         {
             Transform t = segment.transform;
-            Box("Block", t, new Vector3(-1, 1, 4), new Vector3(0.8f, 2, 0.8f), false).tag = "obstacle";
-            Box("LowBlock", t, new Vector3(1, 0.2f, 12), new Vector3(0.8f, 0.4f, 0.8f), false).tag = "obstacle";
+            Box("Block", t, new Vector3(-1, 1, 10), new Vector3(0.8f, 2, 0.8f), false).tag = "obstacle";
+            Box("LowBlock", t, new Vector3(1, 0.2f, -8), new Vector3(0.8f, 0.4f, 0.8f), false).tag = "obstacle";
 
-            GameObject tower = Box("Tower", t, new Vector3(2.5f, 1.5f, -6), new Vector3(0.8f, 3, 0.8f), false);
+            GameObject tower = Box("Tower", t, new Vector3(2.5f, 1.5f, 8), new Vector3(0.8f, 3, 0.8f), false);
             Animation shots = tower.AddComponent<Animation>();
             AnimationClip clip = new AnimationClip();
             clip.name = "Take 001";
@@ -347,7 +352,7 @@ namespace Example
             shots.AddClip(clip, "Take 001");
             shots.clip = clip;
             TowerController controller = tower.AddComponent<TowerController>();
-            GameObject bullet = Box("bullets", t, new Vector3(1, 1, -6), new Vector3(0.4f, 0.4f, 0.4f), true);
+            GameObject bullet = Box("bullets", t, new Vector3(1, 1, 8), new Vector3(0.4f, 0.4f, 0.4f), true);
             bullet.layer = PickupLayer;
             BulletController shot = bullet.AddComponent<BulletController>();
             shot.parent = controller;
@@ -356,10 +361,10 @@ namespace Example
 
             GameObject moving = Obj("MovingObstacle", t);
             MovingObstacle obstacle = moving.AddComponent<MovingObstacle>();
-            GameObject car = Box("Car", moving.transform, new Vector3(-1, 0.5f, -14), new Vector3(0.8f, 1, 1.6f), false);
+            GameObject car = Box("Car", moving.transform, new Vector3(-1, 0.5f, -4), new Vector3(0.8f, 1, 1.6f), false);
             car.tag = "obstacle";
             Set(obstacle, "_object", car.transform);
-            Set(obstacle, "EndPoint", Obj("EndPoint", moving.transform, new Vector3(-1, 0.5f, -8)).transform);
+            Set(obstacle, "EndPoint", Obj("EndPoint", moving.transform, new Vector3(-1, 0.5f, 2)).transform);
             obstacle.speed = 2;
         }
 

@@ -103,8 +103,10 @@ public class DeathCounter : MonoBehaviour
 
 	public void OnHide()
 	{
-		// Stops the countdown and moves the panel out of view at once, with no animation.
+		// Stops the countdown and moves the panel out of view at once, with no animation, also when
+		// the panel is still sliding in.
 		isShown = false;
+		_panelShowTimer = 0;
 		localPosition.y = hideOffset;
 		transform.localPosition = localPosition;
 	}
