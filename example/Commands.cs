@@ -99,14 +99,27 @@ namespace Example
             Drag(Centre, by, 3);
         }
 
-        /// <summary>The active object of that name, one with an enabled collider first.</summary>
+        /// <summary>The active object of that name, one on the screen with a collider first.</summary>
         public static GameObject Find(string name)
         {
             List<GameObject> found = Host.SceneObjects().Where(o => o.name == name && o.activeInHierarchy).ToList();
-            GameObject best = found.FirstOrDefault(o => o.collider != null && o.collider.enabled) ?? found.FirstOrDefault();
+            GameObject best = found.FirstOrDefault(o => OnScreen(o) && o.collider != null && o.collider.enabled)
+                ?? found.FirstOrDefault(OnScreen) ?? found.FirstOrDefault();
             if (best == null)
                 throw new ArgumentException("no active object named " + name);
             return best;
+        }
+
+        /// <summary>Whether the object is active and its middle is in the main camera's view.</summary>
+        public static bool OnScreen(GameObject go)
+        {
+            if (!go.activeInHierarchy)
+                return false;
+            if (go.GetComponent<GUIText>() != null || Camera.main == null)
+                return true;
+            Vector3 world = go.collider != null ? go.collider.bounds.center : go.transform.position;
+            Vector3 view = Camera.main.WorldToViewportPoint(world);
+            return view.z > 0 && view.x >= 0 && view.x <= 1 && view.y >= 0 && view.y <= 1;
         }
 
         static Vector2 ScreenPointOf(string name)
@@ -124,7 +137,7 @@ namespace Example
         {
             foreach (GameObject go in Host.SceneObjects())
             {
-                if (!go.activeInHierarchy)
+                if (!OnScreen(go))
                     continue;
                 TextMesh mesh = go.GetComponent<TextMesh>();
                 GUIText gui = go.GetComponent<GUIText>();

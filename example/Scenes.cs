@@ -307,8 +307,8 @@ namespace Example
             }
             else
             {
-                manager.coinBoxes = new[] { Coins("Coins", collectable.transform, new Vector3(0, 0.8f, -10), 6, 16) };
-                manager.secondSetBoxes = new[] { Coins("SecondCoins", collectable.transform, new Vector3(-1, 0.8f, -3), 4, 3) };
+                manager.coinBoxes = new[] { Coins("Coins", collectable.transform, new Vector3(0, 0.8f, -3), 6, 16) };
+                manager.secondSetBoxes = new[] { Coins("SecondCoins", collectable.transform, new Vector3(-1, 0.8f, 5), 4, 3) };
                 manager.bonusLevelBoxes = new GeneratorBox[0];
             }
             return segment;
@@ -366,6 +366,7 @@ namespace Example
             Set(obstacle, "_object", car.transform);
             Set(obstacle, "EndPoint", Obj("EndPoint", moving.transform, new Vector3(-1, 0.5f, 2)).transform);
             obstacle.speed = 2;
+            obstacle.spawnProbability = 1;
         }
 
         static void World()
@@ -481,8 +482,8 @@ namespace Example
             Button<ChartButton>("more_apps", m, Row(0, 3));
             GameObject bar = Obj("side_bar", m, new Vector3(-2.8f, -0.5f, 0));
             MenuShowHide barShowHide = bar.AddComponent<MenuShowHide>();
+            barShowHide.Shown = false;
             Text("bar_coins", bar.transform, Vector3.zero, "side bar");
-            bar.transform.GetChild(0).gameObject.SetActive(false);
             Button<MenuButtonHideBar>("hide_bar", m, Row(1, 3)).bar = barShowHide;
             MenuSwipeBar swipeBar = main.gameObject.AddComponent<MenuSwipeBar>();
             swipeBar.bar = barShowHide;

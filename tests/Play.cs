@@ -82,7 +82,7 @@ namespace Tests
 
         public static bool Shown(string name)
         {
-            return Host.SceneObjects().Exists(o => o.name == name && o.activeInHierarchy);
+            return Host.SceneObjects().Exists(o => o.name == name && Commands.OnScreen(o));
         }
 
         public static PlayerMove Player { get { return One<PlayerMove>(); } }
