@@ -101,7 +101,7 @@ namespace Example
             Set(follow, "distance", 3.0f);
             Set(follow, "height", 2.0f);
 
-            BuildHud(camera);
+            BuildHud();
             Menu();
         }
 
@@ -414,7 +414,7 @@ namespace Example
 
         // ------------------------------------------------------------------ HUD
 
-        static void BuildHud(Camera camera)
+        static void BuildHud()
         {
             GameObject root = Obj("Hud", null);
             root.layer = UiLayer;
@@ -672,12 +672,12 @@ namespace Example
             targets.sourceMesh = Quad(3, 0.5f);
             targets.attributeMeshes = new[] { Quad(3, 1.2f) };
             targets.attributeProgress = new[] { 0f };
-            Transform vertical = row.transform;
-            Text("InfoText", vertical, new Vector3(-0.5f, 0.05f, 0), "");
-            Text("CountText", vertical, new Vector3(1.2f, 0.05f, 0), "");
-            Render(Obj("AchivmentMark", vertical, new Vector3(1.4f, 0.05f, 0)), Plain);
-            Render(Obj("AchivButtonBackground", vertical, new Vector3(0, -0.02f, 0)), Plain);
-            GameObject extendable = Obj("Extendable", vertical, new Vector3(0, 0.05f, -0.3f));
+            Transform t = row.transform;
+            Text("InfoText", t, new Vector3(-0.5f, 0.05f, 0), "");
+            Text("CountText", t, new Vector3(1.2f, 0.05f, 0), "");
+            Render(Obj("AchivmentMark", t, new Vector3(1.4f, 0.05f, 0)), Plain);
+            Render(Obj("AchivButtonBackground", t, new Vector3(0, -0.02f, 0)), Plain);
+            GameObject extendable = Obj("Extendable", t, new Vector3(0, 0.05f, -0.3f));
             Text("AchivDescriptionText", extendable.transform, Vector3.zero, "");
             extendable.transform.localScale = new Vector3(1, 1, 0);
         }

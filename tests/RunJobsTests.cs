@@ -70,6 +70,8 @@ namespace Tests
             });
             Assert.True(global::Hud.Coins > 0);
             Assert.Contains("text HudCoins: " + global::Hud.Coins, Do("show"));
+            Assert.True(One<Audio>().pitch > 0);
+            Assert.Equal(0.7f + One<Audio>().pitch * 2, Obj("CoinSound").GetComponent<AudioSource>().pitch);
             Assert.True(Until(() => One<GameManager>().PointMultiplier == 2, 20));
             Assert.Contains("DoublePoints", One<global::Hud>().PowerUpsText.text);
             Assert.True(Until(() => One<GameManager>().PointMultiplier == 1, 15));
@@ -118,7 +120,8 @@ namespace Tests
                 p.BonusLevelSpawnProbability = 1;
             });
             WorldManager world = One<WorldManager>();
-            Assert.True(Until(() => world.BonusLevelEnabled, 20));
+            Assert.True(Until(() => GameObject.Find("CameraFade") != null, 20));
+            Assert.True(Until(() => world.BonusLevelEnabled, 2));
             Assert.True(GameManager.IsBonusLevel);
             Do("wait 1");
             Assert.Contains("BonusLevel", One<global::Hud>().PowerUpsText.text);
