@@ -8,17 +8,13 @@ namespace UnityEngine
 {
     public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-    public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
     public sealed class AnimationClip : Object
     {
         public AnimationClip() { }
         /// <summary>Seconds; the host sets it.</summary>
         public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; } = true;
     }
 
     public sealed class AnimationState
@@ -31,13 +27,8 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
         public float normalizedSpeed { get { return length > 0f ? speed / length : 0f; } set { speed = value * length; } }
-        public bool enabled { get { return m_Playing; } set { m_Playing = value; } }
-        public float weight { get; set; } = 1f;
         public WrapMode wrapMode { get; set; }
         public int layer { get; set; }
-        public AnimationBlendMode blendMode { get; set; }
-        public void AddMixingTransform(Transform mix) { }
-        public void AddMixingTransform(Transform mix, bool recursive) { }
 
         /// <summary>Advances a playing state; past either end it stops and rewinds (Loop wraps, ClampForever holds).</summary>
         internal void Advance(float dt)
@@ -60,9 +51,7 @@ namespace UnityEngine
         List<AnimationState> m_States = new List<AnimationState>();
 
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
-        public bool animatePhysics { get; set; }
 
         public AnimationState this[string name] { get { return m_States.FirstOrDefault(s => s.name == name); } }
 
@@ -73,11 +62,6 @@ namespace UnityEngine
             if (old != null) m_States.Remove(old);
             m_States.Add(new AnimationState { clip = clip, name = newName, wrapMode = wrapMode });
         }
-        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName); }
-        public void RemoveClip(string clipName) { var s = this[clipName]; if (s != null) m_States.Remove(s); }
-        public void RemoveClip(AnimationClip clip) { m_States.RemoveAll(s => s.clip == clip); }
-        public int GetClipCount() { return m_States.Count; }
-        public AnimationClip GetClip(string name) { return this[name]?.clip; }
 
         public bool isPlaying { get { return m_States.Any(s => s.m_Playing); } }
         public bool IsPlaying(string name) { var s = this[name]; return s != null && s.m_Playing; }
@@ -101,21 +85,9 @@ namespace UnityEngine
             s.m_Playing = true;
             return true;
         }
-        public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-        public void Blend(string animation) { var s = this[animation]; if (s != null) s.m_Playing = true; }
-        public void Blend(string animation, float targetWeight) { Blend(animation); }
-        public void Blend(string animation, float targetWeight, float fadeLength) { Blend(animation); }
-        public AnimationState PlayQueued(string animation) { Play(animation); return this[animation]; }
-        public AnimationState PlayQueued(string animation, QueueMode queue) { return PlayQueued(animation); }
 
         /// <summary>Stops every state and rewinds it.</summary>
         public void Stop() { foreach (var s in m_States) { s.m_Playing = false; s.time = 0f; } }
-        public void Stop(string name) { var s = this[name]; if (s != null) { s.m_Playing = false; s.time = 0f; } }
-        public void Rewind() { foreach (var s in m_States) s.time = 0f; }
-        public void Rewind(string name) { var s = this[name]; if (s != null) s.time = 0f; }
-        public void Sample() { }
 
         public IEnumerator GetEnumerator() { return m_States.ToList().GetEnumerator(); }
 
@@ -129,10 +101,7 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object
     {
-        public RuntimeAnimatorController() { }
     }
-
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, BasedOnRenderers = 1 }
 
     public struct AnimatorStateInfo
     {
@@ -141,16 +110,6 @@ namespace UnityEngine
         /// <summary>True for "Base Layer." + the state's name, or the bare name.</summary>
         public bool IsName(string name) { return m_Name != null && (name == "Base Layer." + m_Name || name == m_Name); }
         public bool IsTag(string tag) { return m_Tag != null && tag == m_Tag; }
-        public float length { get { return m_Length; } }
-        public float normalizedTime { get { return m_Length > 0f ? m_Time / m_Length : 0f; } }
-        public int nameHash { get { return m_Name == null ? 0 : Animator.StringToHash("Base Layer." + m_Name); } }
-        public int tagHash { get { return m_Tag == null ? 0 : Animator.StringToHash(m_Tag); } }
-        public bool loop { get { return false; } }
-    }
-
-    public struct AnimatorTransitionInfo
-    {
-        public float normalizedTime { get { return 0f; } }
     }
 
     /// <summary>Parameters plus host-configured states. Each frame after Update: a transition in progress
@@ -168,11 +127,7 @@ namespace UnityEngine
         State m_Current, m_Next;
         float m_Time;
 
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public int layerCount { get { return 1; } }
 
         /// <summary>Host set-up: the first state added is the default one.</summary>
         public void AddState(string name, string tag, float length, string enterBool, string exitBool = null)
@@ -185,41 +140,14 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { m_Bools[name] = value; }
         public bool GetBool(string name) { return m_Bools.TryGetValue(name, out var b) && b || m_Triggers.Contains(name); }
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) { m_Floats[name] = value; }
-        public float GetFloat(string name) { return m_Floats.TryGetValue(name, out var f) ? f : 0f; }
-        public void SetInteger(string name, int value) { m_Ints[name] = value; }
-        public int GetInteger(string name) { return m_Ints.TryGetValue(name, out var i) ? i : 0; }
-        public void SetTrigger(string name) { m_Triggers.Add(name); }
-        public void ResetTrigger(string name) { m_Triggers.Remove(name); }
-        public static int StringToHash(string name)
-        {
-            unchecked
-            {
-                uint h = 2166136261;
-                foreach (char c in name ?? "") { h ^= c; h *= 16777619; }
-                return (int)h;
-            }
-        }
 
         public bool IsInTransition(int layerIndex) { return m_Next != null; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return Info(m_Current, m_Time); }
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return Info(m_Next, 0f); }
-        public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) { return default(AnimatorTransitionInfo); }
         static AnimatorStateInfo Info(State s, float time)
         {
             return s == null ? default(AnimatorStateInfo) : new AnimatorStateInfo { m_Name = s.Name, m_Tag = s.Tag, m_Length = s.Length, m_Time = time };
         }
-
-        public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            var s = Find(stateName);
-            if (s != null) { m_Current = s; m_Next = null; m_Time = normalizedTime * s.Length; }
-        }
-        public void CrossFade(string stateName, float transitionDuration) { var s = Find(stateName); if (s != null && s != m_Current) m_Next = s; }
-        public void Rebind() { m_Current = m_States.FirstOrDefault(); m_Next = null; m_Time = 0f; }
-        State Find(string name) { return m_States.FirstOrDefault(s => s.Name == name || "Base Layer." + s.Name == name); }
 
         void IFrameAdvance.Advance(float dt)
         {

@@ -20,30 +20,14 @@ namespace UnityEngine
         internal static string s_LoadedLevelName = "";
 
         public static bool isPlaying { get { return s_IsPlaying; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static int loadedLevel { get { return s_LoadedLevel; } }
         public static string loadedLevelName { get { return s_LoadedLevelName; } }
-        public static int levelCount { get { return Scenes.Count; } }
-        public static bool isLoadingLevel { get { return Scenes.IsLoading; } }
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static string persistentDataPath { get { return System.IO.Path.GetTempPath(); } }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static string unityVersion { get { return "4.3.4f1"; } }
 
         public static void LoadLevel(int index) { Scenes.Request(Scenes.Resolve(index), false, null); }
-        public static void LoadLevel(string name) { Scenes.Request(Scenes.Resolve(name), false, null); }
-        public static void LoadLevelAdditive(int index) { Scenes.Request(Scenes.Resolve(index), true, null); }
         public static void LoadLevelAdditive(string name) { Scenes.Request(Scenes.Resolve(name), true, null); }
-        public static AsyncOperation LoadLevelAsync(int index) { return Scenes.RequestAsync(Scenes.Resolve(index), false); }
         public static AsyncOperation LoadLevelAsync(string name) { return Scenes.RequestAsync(Scenes.Resolve(name), false); }
-        public static AsyncOperation LoadLevelAdditiveAsync(int index) { return Scenes.RequestAsync(Scenes.Resolve(index), true); }
-        public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Scenes.RequestAsync(Scenes.Resolve(name), true); }
 
         public static void Quit() { s_QuitRequested = true; }
-        public static void OpenURL(string url) { }
     }
 
     internal static class Scenes
@@ -53,9 +37,6 @@ namespace UnityEngine
 
         static readonly Dictionary<int, Scene> s_Scenes = new Dictionary<int, Scene>();
         static readonly List<LoadRequest> s_Requests = new List<LoadRequest>();
-
-        public static int Count { get { return s_Scenes.Count; } }
-        public static bool IsLoading { get { return s_Requests.Count > 0; } }
 
         public static void Register(int index, string name, Action build)
         {

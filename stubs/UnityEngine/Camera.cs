@@ -4,8 +4,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Color = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         float? m_Aspect;
@@ -14,16 +12,6 @@ namespace UnityEngine
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public float aspect { get { return m_Aspect ?? (float)Screen.width / Screen.height; } set { m_Aspect = value; } }
-        public void ResetAspect() { m_Aspect = null; }
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
 
         /// <summary>The first enabled camera on an active object tagged MainCamera.</summary>
         public static Camera main
@@ -35,8 +23,6 @@ namespace UnityEngine
                 return null;
             }
         }
-        public static Camera current { get { return null; } }
-        public static Camera[] allCameras { get { return Engine.s_Components.OfType<Camera>().Where(Live).ToArray(); } }
         static bool Live(Camera c) { return !c.m_Destroyed && c.enabled && !c.m_GameObject.m_IsPrefab && c.m_GameObject.activeInHierarchy; }
 
         float TanHalfFov { get { return (float)Math.Tan(fieldOfView * 0.5f * Math.PI / 180.0); } }
@@ -66,21 +52,5 @@ namespace UnityEngine
             return new Vector3((x + 1f) * 0.5f, (y + 1f) * 0.5f, z);
         }
         public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            float x = position.x * 2f - 1f, y = position.y * 2f - 1f;
-            Vector3 local = new Vector3(x * TanHalfFov * aspect * position.z, y * TanHalfFov * position.z, position.z);
-            return transform.position + transform.rotation * local;
-        }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
-
-        public Matrix4x4 worldToCameraMatrix
-        {
-            get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix; }
-        }
-        public Matrix4x4 projectionMatrix
-        {
-            get { return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane); }
-        }
     }
 }

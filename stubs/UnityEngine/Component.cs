@@ -22,21 +22,12 @@ namespace UnityEngine
             set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; }
         }
         public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-        public bool CompareTag(string tag) { return m_GameObject.tag == tag; }
 
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-        public Component[] GetComponentsInChildren(Type type) { return m_GameObject.GetComponentsInChildren(type); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public Component GetComponentInParent(Type type) { return m_GameObject.GetComponentInParent(type); }
-        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
 
         // Unity 4 shortcuts
         public Renderer renderer { get { return m_GameObject.renderer; } }
@@ -45,9 +36,6 @@ namespace UnityEngine
         public Camera camera { get { return m_GameObject.camera; } }
         public AudioSource audio { get { return m_GameObject.audio; } }
         public Animation animation { get { return m_GameObject.animation; } }
-        public ParticleSystem particleSystem { get { return m_GameObject.particleSystem; } }
-        public GUIText guiText { get { return m_GameObject.guiText; } }
-        public GUITexture guiTexture { get { return m_GameObject.guiTexture; } }
 
         /// <summary>Engine components copy their own containers when the object tree is instantiated.</summary>
         internal virtual void OnCloned(Func<object, object> remap) { }
@@ -75,13 +63,10 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
         public static void print(object message) { Debug.Log(message); }
 
         // ---- coroutines ----
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
         {
@@ -97,16 +82,9 @@ namespace UnityEngine
             return Coroutines.Start(this, routine, methodName);
         }
         public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.m_Name == methodName); }
-        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.m_Routine == routine); }
-        public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
-        public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
 
         // ---- Invoke ----
         public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Invokes.Cancel(this, null); }
         public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
-        public bool IsInvoking() { return Invokes.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return Invokes.IsInvoking(this, methodName); }
     }
 }

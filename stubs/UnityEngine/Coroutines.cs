@@ -13,7 +13,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -34,7 +33,6 @@ namespace UnityEngine
         internal bool m_Activating;
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
     }
 
@@ -161,12 +159,6 @@ namespace UnityEngine
         {
             foreach (var e in s_All)
                 if (ReferenceEquals(e.Owner, owner) && (name == null || e.Name == name)) e.Cancelled = true;
-        }
-        public static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            foreach (var e in s_All)
-                if (!e.Cancelled && ReferenceEquals(e.Owner, owner) && (name == null || e.Name == name)) return true;
-            return false;
         }
         public static void Compact() { s_All.RemoveAll(e => e.Cancelled); }
         public static void Reset() { s_All.Clear(); }

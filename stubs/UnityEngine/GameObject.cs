@@ -17,12 +17,7 @@ namespace UnityEngine
 
         string m_Tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool withTransform)
         {
             this.name = name;
@@ -31,9 +26,7 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return m_Transform; } }
-        public GameObject gameObject { get { return this; } }
         public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
-        public bool CompareTag(string tag) { return m_Tag == tag; }
         public int layer { get; set; }
         public bool isStatic { get; set; }
 
@@ -68,13 +61,7 @@ namespace UnityEngine
         }
 
         // ---- components ----
-        public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType); }
         public T AddComponent<T>() where T : Component { return (T)Engine.AddComponent(this, typeof(T)); }
-        public Component AddComponent(string className)
-        {
-            var t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(x => x != null);
-            return t == null ? null : AddComponent(t);
-        }
 
         public Component GetComponent(Type type)
         {
@@ -82,28 +69,12 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in m_Components) if (!c.m_Destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
-        public Component[] GetComponents(Type type) { return ToArray<Component>(Collect(type, false, true), type); }
         public T[] GetComponents<T>() { return Collect(typeof(T), false, true).Cast<T>().ToArray(); }
 
         public Component GetComponentInChildren(Type type) { return Collect(type, true, false).FirstOrDefault(); }
         public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return ToArray<Component>(Collect(type, true, includeInactive), type); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect(typeof(T), true, includeInactive).Cast<T>().ToArray(); }
-
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-                if (t.m_GameObject.activeInHierarchy) { var c = t.m_GameObject.GetComponent(type); if (c != null) return c; }
-            return null;
-        }
-        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
         /// <summary>Components of the type on this object (and its children, depth first); in children mode
         /// inactive objects count only with includeInactive, like Unity.</summary>
@@ -117,13 +88,6 @@ namespace UnityEngine
                     if (!c.m_Destroyed && type.IsInstanceOfType(c)) yield return c;
             }
         }
-        static T[] ToArray<T>(IEnumerable<Component> items, Type type)
-        {
-            var list = items.ToList();
-            var arr = Array.CreateInstance(typeof(T).IsAssignableFrom(type) ? type : typeof(T), list.Count);
-            for (int i = 0; i < list.Count; i++) arr.SetValue(list[i], i);
-            return (T[])(object)arr;
-        }
 
         // ---- Unity 4 shortcuts ----
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -132,9 +96,6 @@ namespace UnityEngine
         public Camera camera { get { return GetComponent<Camera>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-        public GUIText guiText { get { return GetComponent<GUIText>(); } }
-        public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 
         // ---- search ----
         public static GameObject Find(string name)
@@ -158,27 +119,5 @@ namespace UnityEngine
                 if (go.name == name && go.activeInHierarchy) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.LiveSceneObjects().Where(g => g.m_Tag == tag && g.activeInHierarchy).ToArray();
-        }
-
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            var go = new GameObject(type.ToString());
-            go.AddComponent<MeshFilter>();
-            go.AddComponent<MeshRenderer>();
-            switch (type)
-            {
-                case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;
-                case PrimitiveType.Capsule: go.AddComponent<CapsuleCollider>(); break;
-                default: go.AddComponent<BoxCollider>(); break;
-            }
-            return go;
-        }
     }
-
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

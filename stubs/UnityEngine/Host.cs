@@ -10,7 +10,7 @@ namespace UnityEngine
         internal static readonly List<string> s_Errors = new List<string>();
         static string s_PlayerPrefsPath;
 
-        /// <summary>Names a layer for LayerMask.NameToLayer/LayerToName.</summary>
+        /// <summary>Names a layer for LayerMask.NameToLayer.</summary>
         public static void SetLayerName(int layer, string name) { LayerMask.SetName(layer, name); }
 
         /// <summary>File PlayerPrefs.Save writes; setting it loads the file when it exists.</summary>

@@ -64,8 +64,6 @@ namespace UnityEngine
             return found;
         }
 
-        public static bool Has(Component c, string name) { return c is MonoBehaviour && Find(c.GetType(), name) != null; }
-
         /// <summary>Calls the message on a script; exceptions are logged and swallowed. Returns the method's result.</summary>
         public static object Send(Component c, string name, object arg = null, bool hasArg = false)
         {

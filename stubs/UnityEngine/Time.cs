@@ -12,17 +12,12 @@ namespace UnityEngine
 
         /// <summary>Frame time x timeScale; inside FixedUpdate it reads fixedDeltaTime, like Unity.</summary>
         public static float deltaTime { get { return s_InFixedStep ? s_FixedDeltaTime : s_DeltaTime; } }
-        public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float fixedDeltaTime { get { return s_FixedDeltaTime; } set { s_FixedDeltaTime = value; } }
         public static float time { get { return (float)s_Time; } }
-        public static float fixedTime { get { return (float)s_Time; } }
-        public static float unscaledTime { get { return (float)s_RealTime; } }
         public static float timeSinceLevelLoad { get { return (float)s_TimeSinceLevelLoad; } }
         public static float realtimeSinceStartup { get { return (float)s_RealTime; } }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value < 0f ? 0f : value; } }
         public static int frameCount { get { return s_FrameCount; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
         internal static void Advance(float dt)
         {

@@ -15,35 +15,7 @@ namespace UnityEngine
 
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    case 3: return w;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    case 3: w = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-        }
-
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
-        public void Set(float new_x, float new_y, float new_z, float new_w) { x = new_x; y = new_y; z = new_z; w = new_w; }
 
         /// <summary>
         /// Euler angles in degrees (Unity order: z, then x, then y), each in [0, 360).
@@ -71,18 +43,6 @@ namespace UnityEngine
             return new Quaternion((float)(ax * s), (float)(ay * s), (float)(az * s), (float)Math.Cos(half));
         }
 
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            double qx = x, qy = y, qz = z, qw = w;
-            double n = Math.Sqrt(qx * qx + qy * qy + qz * qz + qw * qw);
-            if (n < 1e-12) { angle = 0f; axis = Vector3.right; return; }
-            qx /= n; qy /= n; qz /= n; qw /= n;
-            double s = Math.Sqrt(qx * qx + qy * qy + qz * qz);
-            if (s < 1e-9) { angle = 0f; axis = Vector3.right; return; }
-            angle = (float)(2.0 * Math.Atan2(s, qw) * (180.0 / Math.PI));
-            axis = new Vector3((float)(qx / s), (float)(qy / s), (float)(qz / s));
-        }
-
         /// <summary>Rotation by z degrees around z, then x around x, then y around y.</summary>
         public static Quaternion Euler(float x, float y, float z)
         {
@@ -99,9 +59,6 @@ namespace UnityEngine
         }
 
         public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
-
-        public void SetEulerAngles(float x, float y, float z) { this = Euler(x, y, z); }
-        public void SetEulerAngles(Vector3 euler) { this = Euler(euler); }
 
         /// <summary>Rotation whose local +z looks along forward and whose local +y is as close to upwards as possible.</summary>
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
@@ -132,9 +89,6 @@ namespace UnityEngine
 
         public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
-        public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
-        public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
-
         /// <summary>Shortest rotation taking direction fromDirection to direction toDirection.</summary>
         public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
         {
@@ -154,8 +108,6 @@ namespace UnityEngine
             double n = Math.Sqrt(cx * cx + cy * cy + cz * cz + qw * qw);
             return new Quaternion((float)(cx / n), (float)(cy / n), (float)(cz / n), (float)(qw / n));
         }
-
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection) { this = FromToRotation(fromDirection, toDirection); }
 
         /// <summary>Spherical interpolation along the shortest path; t is clamped to [0, 1].</summary>
         public static Quaternion Slerp(Quaternion from, Quaternion to, float t) { return SlerpUnclampedInternal(from, to, Mathf.Clamp01(t)); }
@@ -210,10 +162,6 @@ namespace UnityEngine
             r.z = (xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z;
             return r;
         }
-
-        /// <summary>True when both describe (almost) the same rotation with the same sign, as in Unity 4.</summary>
-        public static bool operator ==(Quaternion lhs, Quaternion rhs) { return Dot(lhs, rhs) > 0.999999f; }
-        public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
 
         public override bool Equals(object other)
         {

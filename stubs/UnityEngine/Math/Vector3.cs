@@ -13,47 +13,17 @@ namespace UnityEngine
         public float z;
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
-
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
-        }
 
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
         public Vector3 normalized { get { return Normalize(this); } }
 
-        public void Set(float new_x, float new_y, float new_z) { x = new_x; y = new_y; z = new_z; }
-        public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
         public void Normalize() { this = Normalize(this); }
 
         public static Vector3 Normalize(Vector3 value)
@@ -73,7 +43,6 @@ namespace UnityEngine
         }
 
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-        public static float Distance(Vector3 a, Vector3 b) { return Magnitude(a - b); }
 
         /// <summary>Unsigned angle in degrees between two directions.</summary>
         public static float Angle(Vector3 from, Vector3 to)
@@ -103,51 +72,6 @@ namespace UnityEngine
             Vector3 axis = Normalize(Cross(from, to));
             return RotateAround(fromNorm, axis, Math.Acos(dot) * t) * mag;
         }
-
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 a = target - current;
-            float m = a.magnitude;
-            if (m <= maxDistanceDelta || m == 0f) return target;
-            return current + a / m * maxDistanceDelta;
-        }
-
-        /// <summary>Turns current towards target by at most maxRadiansDelta and changes its length by at most maxMagnitudeDelta.</summary>
-        public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
-        {
-            float curMag = current.magnitude;
-            float tarMag = target.magnitude;
-            if (curMag > kEpsilon && tarMag > kEpsilon)
-            {
-                Vector3 curNorm = current / curMag;
-                Vector3 tarNorm = target / tarMag;
-                float dot = Dot(curNorm, tarNorm);
-                if (dot > 1f - kEpsilon) return MoveTowards(current, target, maxMagnitudeDelta);
-                if (dot < -1f + kEpsilon)
-                    return RotateAround(curNorm, OrthoNormalVectorFast(curNorm), maxRadiansDelta) * ClampedMove(curMag, tarMag, maxMagnitudeDelta);
-                double angle = Math.Acos(dot);
-                Vector3 axis = Normalize(Cross(curNorm, tarNorm));
-                return RotateAround(curNorm, axis, Math.Min(maxRadiansDelta, angle)) * ClampedMove(curMag, tarMag, maxMagnitudeDelta);
-            }
-            return MoveTowards(current, target, maxMagnitudeDelta);
-        }
-
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-        {
-            if (vector.sqrMagnitude > maxLength * maxLength) return vector.normalized * maxLength;
-            return vector;
-        }
-
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-        {
-            float num = Dot(onNormal, onNormal);
-            if (num < Mathf.Epsilon) return zero;
-            return onNormal * Dot(vector, onNormal) / num;
-        }
-
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal) { return vector - Project(vector, planeNormal); }
-
-        public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) { return -2f * Dot(inNormal, inDirection) * inNormal + inDirection; }
 
         public static Vector3 Min(Vector3 lhs, Vector3 rhs) { return new Vector3(Mathf.Min(lhs.x, rhs.x), Mathf.Min(lhs.y, rhs.y), Mathf.Min(lhs.z, rhs.z)); }
         public static Vector3 Max(Vector3 lhs, Vector3 rhs) { return new Vector3(Mathf.Max(lhs.x, rhs.x), Mathf.Max(lhs.y, rhs.y), Mathf.Max(lhs.z, rhs.z)); }
@@ -205,13 +129,6 @@ namespace UnityEngine
                 float k = 1f / (float)Math.Sqrt(n.x * n.x + n.y * n.y);
                 return new Vector3(-n.y * k, n.x * k, 0f);
             }
-        }
-
-        static float ClampedMove(float from, float to, float maxDelta)
-        {
-            float delta = to - from;
-            if (delta > 0f) return from + Math.Min(delta, maxDelta);
-            return from - Math.Min(-delta, maxDelta);
         }
     }
 }
