@@ -336,15 +336,16 @@ namespace Example
 
         /// <summary>
         /// The obstacles of the hard straight, the middle lane left free: on lane 2 a low block, then
-        /// a tower's bullet; on lane 0 a moving obstacle, then a full block.
+        /// a manhole; on lane 0 a tower's bullet, a moving obstacle, then a full block.
         /// </summary>
         static void Obstacles(GameObject segment)
         {
             Transform t = segment.transform;
             Box("Block", t, new Vector3(-1, 1, 10), new Vector3(0.8f, 2, 0.8f), false).tag = "obstacle";
             Box("LowBlock", t, new Vector3(1, 0.2f, -8), new Vector3(0.8f, 0.4f, 0.8f), false).tag = "obstacle";
+            Box("ManHole", t, new Vector3(1, 0.6f, 4), new Vector3(0.8f, 1.2f, 0.6f), false).tag = "obstacle";
 
-            GameObject tower = Box("Tower", t, new Vector3(2.5f, 1.5f, 8), new Vector3(0.8f, 3, 0.8f), false);
+            GameObject tower = Box("Tower", t, new Vector3(-2.5f, 1.5f, -12), new Vector3(0.8f, 3, 0.8f), false);
             Animation shots = tower.AddComponent<Animation>();
             AnimationClip clip = new AnimationClip();
             clip.name = "Take 001";
@@ -352,7 +353,7 @@ namespace Example
             shots.AddClip(clip, "Take 001");
             shots.clip = clip;
             TowerController controller = tower.AddComponent<TowerController>();
-            GameObject bullet = Box("bullets", t, new Vector3(1, 1, 8), new Vector3(0.4f, 0.4f, 0.4f), true);
+            GameObject bullet = Box("bullets", t, new Vector3(-1, 1, -12), new Vector3(0.4f, 0.4f, 0.4f), true);
             bullet.layer = PickupLayer;
             BulletController shot = bullet.AddComponent<BulletController>();
             shot.parent = controller;

@@ -79,15 +79,17 @@ namespace Tests
         }
 
         [Fact]
-        public void Low_block_costs_a_heart_and_a_full_block_ends_the_run()
+        public void Low_block_costs_a_heart_and_the_manhole_ends_the_run()
         {
             Run(scene: OnlySegment(3));
+            Transform model = One<CharacterManager>().Model.transform;
+            Quaternion upright = model.localRotation;
             Do("swipe right");
             Assert.True(Until(() => One<CharacterManager>().Life == 1, 15));
             Assert.False(Player.IsDead);
-            Do("swipe left", "wait 0.5", "swipe left");
-            Assert.True(Until(() => Player.IsDead, 15));
-            Assert.Contains("dead", Do("show"));
+            Assert.True(Until(() => Player.IsDead, 5));
+            Assert.Contains("dead", Do("show", "wait 0.6"));
+            Assert.True(Quaternion.Angle(upright, model.localRotation) > 80);
         }
 
         [Fact]
