@@ -99,6 +99,23 @@ namespace Tests
             return condition();
         }
 
+        /// <summary>
+        /// Every generated segment lays out this power-up: its spawn thresholds, cumulative over
+        /// one draw, set as inspector values.
+        /// </summary>
+        public static Action OnlyPowerUp(CollectableManager.PowerUpType type)
+        {
+            return () =>
+            {
+                PowerUps p = One<WorldManager>().PowerUpManager;
+                p.Probability = 1;
+                p.LifeSpawnProbability = type == CollectableManager.PowerUpType.Life ? 1 : 0;
+                p.BonusLevelSpawnProbability = type <= CollectableManager.PowerUpType.BonusLevel ? 1 : 0;
+                p.DoublePointsSpawnProbability = type <= CollectableManager.PowerUpType.DoublePoints ? 1 : 0;
+                p.CollectAllSpawnProbability = 1;
+            };
+        }
+
         /// <summary>Every WorldManager pick is this segment prototype (the debug default prefab).</summary>
         public static Action OnlySegment(int index)
         {

@@ -232,12 +232,7 @@ namespace Tests
         [Fact]
         public void Lives_are_clamped_and_a_life_pickup_gives_one_back()
         {
-            Run(scene: () =>
-            {
-                PowerUps p = One<WorldManager>().PowerUpManager;
-                p.Probability = 1;
-                p.LifeSpawnProbability = 1;
-            });
+            Run(scene: OnlyPowerUp(CollectableManager.PowerUpType.Life));
             CharacterManager characters = One<CharacterManager>();
             Assert.True(characters.UpdateLife(false));
             Assert.Equal(2, characters.Life);
@@ -267,14 +262,7 @@ namespace Tests
         [Fact]
         public void Magnet_pickup_pulls_coins_on_its_timer()
         {
-            Run(scene: () =>
-            {
-                PowerUps p = One<WorldManager>().PowerUpManager;
-                p.Probability = 1;
-                p.LifeSpawnProbability = 0;
-                p.BonusLevelSpawnProbability = 0;
-                p.DoublePointsSpawnProbability = 0;
-            });
+            Run(scene: OnlyPowerUp(CollectableManager.PowerUpType.CollectAll));
             GameObject magnet = One<CharacterManager>().Magnet;
             Assert.True(Until(() => magnet.activeSelf, 20));
             Assert.Contains("CollectAll", Do("show").Replace("Magnet", "CollectAll"));

@@ -60,14 +60,7 @@ namespace Tests
         [Fact]
         public void Coins_count_on_the_hud_and_double_points_run_on_their_timer()
         {
-            Run(scene: () =>
-            {
-                PowerUps p = One<WorldManager>().PowerUpManager;
-                p.Probability = 1;
-                p.LifeSpawnProbability = 0;
-                p.BonusLevelSpawnProbability = 0;
-                p.DoublePointsSpawnProbability = 1;
-            });
+            Run(scene: OnlyPowerUp(CollectableManager.PowerUpType.DoublePoints));
             Assert.True(global::Hud.Coins > 0);
             Assert.Contains("text HudCoins: " + global::Hud.Coins, Do("show"));
             Assert.True(One<Audio>().pitch > 0);
@@ -114,13 +107,7 @@ namespace Tests
         [Fact]
         public void Bonus_pickup_flies_the_bonus_level_on_its_timer_and_returns()
         {
-            Run(scene: () =>
-            {
-                PowerUps p = One<WorldManager>().PowerUpManager;
-                p.Probability = 1;
-                p.LifeSpawnProbability = 0;
-                p.BonusLevelSpawnProbability = 1;
-            });
+            Run(scene: OnlyPowerUp(CollectableManager.PowerUpType.BonusLevel));
             WorldManager world = One<WorldManager>();
             Assert.True(Until(() => GameObject.Find("CameraFade") != null, 20));
             Assert.True(Until(() => world.BonusLevelEnabled, 2));
