@@ -23,13 +23,13 @@ public class MenuAchivments : SingletonBehaviour<MenuAchivments> {
 	}
 	
 	public void setAchivments(){
-		// Each row of a mission preset is a pair: set key, then element index in that set.
-		int[,] currentMission = AchievementLibrary.MissionPresets[AchievementLibrary.ActiveMission];
 		MissionSetInfo.text =  "" + (AchievementLibrary.ActiveMission+1) + "/" + AchievementLibrary.MissionPresets.Count;
 		// Multiplier is twice the zero-based mission index, so the first mission gives x0.
 		MultiplierInfo.text =  "x" + AchievementLibrary.ActiveMission*2;
 		Hud.AchievementsMultiplier = AchievementLibrary.ActiveMission*2;
 		if(!AchievementLibrary.IsComplete()){
+			// Each row of a mission preset is a pair: set key, then element index in that set.
+			int[,] currentMission = AchievementLibrary.MissionPresets[AchievementLibrary.ActiveMission];
 			// Row i of the mission fills slot i, so there must be at least as many slots as rows.
 			for(int i=0; i<currentMission.GetLength(0); i++){
 				Achievement achi = AchievementLibrary.dict[currentMission[i,0]].Elements[currentMission[i,1]];

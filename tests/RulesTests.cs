@@ -155,6 +155,17 @@ namespace Tests
             Assert.Equal(2, global::Hud.AchievementsMultiplier);
         }
 
+        [Fact]
+        public void All_missions_done_shows_complete_and_the_top_multiplier()
+        {
+            Menu(() => PlayerPrefs.SetInt("active_mission", 4));
+            Do("tap achievements_button");
+            string shown = Do("show");
+            Assert.Contains("text mission_info: Complete!!", shown);
+            Assert.Contains("text multiplier_info: x20", shown);
+            Assert.False(Shown("achievement_0"));
+        }
+
         // ------------------------------------------------------------------ world and pooling
 
         [Fact]
