@@ -20,6 +20,10 @@ namespace Tests
             Do("tap percentage", "wait 0.1");
             Assert.Equal("GameScene", Application.loadedLevelName);
             Assert.Equal("main", MenuManager.ActiveElement.name);
+
+            Start(hour: 22);
+            Do("wait 1", "key A", "wait 0.1");
+            Assert.Equal("GameSceneNight", Application.loadedLevelName);
         }
 
         [Fact]

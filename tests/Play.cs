@@ -14,7 +14,11 @@ namespace Tests
     /// </summary>
     static class Play
     {
-        public static void Start(int seed = 7)
+        /// <summary>
+        /// Starts on the loading screen; its debug hour (the inspector's isDebugNight and _hour)
+        /// decides day or night, so the tests don't depend on the clock.
+        /// </summary>
+        public static void Start(int seed = 7, int hour = 12)
         {
             Host.Shutdown();
             Host.Quiet = true;
@@ -28,6 +32,9 @@ namespace Tests
             Scenes.Register();
             UserData.Reset();
             Host.Start();
+            LoadingGame loading = One<LoadingGame>();
+            loading.isDebugNight = true;
+            loading._hour = hour;
         }
 
         /// <summary>
