@@ -97,11 +97,10 @@ public class Hud : MonoBehaviour
 
     public static void AddPowerUp(CollectableManager.PowerUpType type, float seconds)
     {
-        SetTimer(type, seconds);
         Hud hud = Find();
         if (hud != null)
             hud.labels[Slot(type)] = type;
-        UpdateHud();
+        SetTimer(type, seconds);
     }
 
     /// <summary>
