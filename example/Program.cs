@@ -5,7 +5,7 @@ namespace Example
 {
     /// <summary>
     /// Starts the game as the engine would: registers the scenes, loads scene 0, then runs the
-    /// commands typed on standard input (see shared/JOBS.md) until the input ends, then quits.
+    /// commands typed on standard input (the README lists them) until the input ends, then quits.
     /// The saved game goes to the file named by GAME_PREFS (default: playerprefs.txt here);
     /// GAME_LOG=1 shows the game's own log on standard error.
     /// </summary>
