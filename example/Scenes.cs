@@ -188,6 +188,7 @@ namespace Example
             characters.Energy = Particles("Energy", player.transform);
             characters.LifeUp = Particles("LifeUp", player.transform);
             characters.DieEffect = Particles("DieEffect", player.transform);
+            characters.ImmortalityNumber = 0;
 
             GameObject magnet = Obj("Magnet", null);
             magnet.layer = MagnetLayer;

@@ -271,6 +271,15 @@ namespace Tests
         }
 
         [Fact]
+        public void Double_tap_before_the_run_starts_gives_no_immortality_never_bought()
+        {
+            Menu();
+            Do("tap play", "wait 1", "doubletap", "wait 0.5");
+            Assert.False(Player.IsImmortal);
+            Assert.Equal(0, PlayerPrefs.GetInt("upgradeLevel_immortal"));
+        }
+
+        [Fact]
         public void Magnet_pickup_pulls_coins_on_its_timer()
         {
             Run(scene: OnlyPowerUp(CollectableManager.PowerUpType.CollectAll));
