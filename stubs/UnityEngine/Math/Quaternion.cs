@@ -1,6 +1,5 @@
 // Engine stand-in (UnityEngine): Quaternion, the real maths of Unity's type (left-handed, Euler order Z-X-Y, degrees).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -163,26 +162,19 @@ namespace UnityEngine
             return r;
         }
 
+        // Equality, hash and text are those of the four components, as Vector4 has them.
         public override bool Equals(object other)
         {
-            if (!(other is Quaternion)) return false;
-            Quaternion q = (Quaternion)other;
-            return x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
+            return other is Quaternion && AsVector4().Equals(((Quaternion)other).AsVector4());
         }
 
-        public override int GetHashCode()
-        {
-            return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-        }
+        public override int GetHashCode() { return AsVector4().GetHashCode(); }
 
         public override string ToString() { return ToString("F1"); }
 
-        public string ToString(string format)
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2}, {3})",
-                x.ToString(format, CultureInfo.InvariantCulture), y.ToString(format, CultureInfo.InvariantCulture),
-                z.ToString(format, CultureInfo.InvariantCulture), w.ToString(format, CultureInfo.InvariantCulture));
-        }
+        public string ToString(string format) { return AsVector4().ToString(format); }
+
+        Vector4 AsVector4() { return new Vector4(x, y, z, w); }
 
         // ---- helpers ----
 
