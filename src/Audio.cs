@@ -72,6 +72,7 @@ public class Audio : MonoBehaviour {
 		{ 
 			yayPlayed = false;
 			pitch = 0;
+			CoinSound.pitch = 0.7f;
 		}
 		
 		lastTimePickUp = Time.time;

@@ -22,7 +22,7 @@ public class GeneratorBox :MonoBehaviour {
 	/// </summary>
 	public Vector3 PositionOf(int coinNumber)
 	{
-		Mesh localMesh = GetComponentInChildren<MeshFilter>().mesh;
+		Mesh localMesh = GetComponentInChildren<MeshFilter>().sharedMesh;
 		
 		// Start and end are the two z faces of the mesh bounds after scale and rotation.
 		Vector3 localStart = transform.position - transform.rotation
@@ -78,7 +78,7 @@ public class GeneratorBox :MonoBehaviour {
 	
 	public float GetProgress(int coinNumber)
 	{
-		Mesh localMesh = GetComponentInChildren<MeshFilter>().mesh;
+		Mesh localMesh = GetComponentInChildren<MeshFilter>().sharedMesh;
 		
 		float progress;
 		

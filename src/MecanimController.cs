@@ -33,7 +33,7 @@ public class MecanimController : MonoBehaviour
     private AnimatorStateInfo _nextState;
     private AnimatorStateInfo _prevState;
     private bool _isAnimatorRoll;
-    private bool _isRollFinished;
+    private bool _isRollFinished = true;
     private bool _doDoubleJump;
 
     // Use this for initialization

@@ -38,8 +38,8 @@ public class MenuAchivments : SingletonBehaviour<MenuAchivments> {
 				Achivments[i].FindChild("Extendable").FindChild("AchivDescriptionText").GetComponentInChildren<TextMesh>().text = achi.Description;
 				Achivments[i].FindChild("AchivmentMark").renderer.enabled = false;
 				
-				// CountInfo is reset to null after a global entry, but a non-global entry leaves
-				// it set, so a later row without a CountText child can reuse it.
+				// Each row writes only to its own CountText; a row without one shows no count.
+				CountInfo = null;
 				if(Achivments[i].FindChild("CountText")!=null){
 					CountInfo = Achivments[i].FindChild("CountText").GetComponent<TextMesh>();
 				}
@@ -91,6 +91,7 @@ public class MenuAchivments : SingletonBehaviour<MenuAchivments> {
 				Achivments[currentPos].FindChild("Extendable").FindChild("AchivDescriptionText").GetComponentInChildren<TextMesh>().text = achi.Description;
 				Achivments[currentPos].FindChild("AchivmentMark").renderer.enabled = false;
 				
+				CountInfo = null;
 				if(Achivments[currentPos].FindChild("CountText")!=null){
 					CountInfo = Achivments[currentPos].FindChild("CountText").GetComponent<TextMesh>();
 				}

@@ -199,9 +199,8 @@ public class SmoothFollow : MonoBehaviour
             // position and the measured velocity drops to zero.
             if (!_player.IsDead) tpPosition = wantedPosition;
 
-            // Divides by Time.deltaTime; with a zero delta (time scale 0) this gives infinity or
-            // NaN.
-            currentVelocity = (tpPosition - _prevPosition).magnitude / Time.deltaTime;
+            // Divides by Time.deltaTime; a zero delta (time scale 0) gives a velocity of 0.
+            currentVelocity = Time.deltaTime > 0 ? (tpPosition - _prevPosition).magnitude / Time.deltaTime : 0;
             _prevPosition = tpPosition;
             _velocity = currentVelocity;
 
@@ -240,7 +239,7 @@ public class SmoothFollow : MonoBehaviour
             wantedPosition = Vector3.Lerp(tpPosition, wantedPosition, Time.deltaTime * damping);
             if (!_player.IsDead) tpPosition = wantedPosition; 
 
-            currentVelocity = (tpPosition - _prevPosition).magnitude / Time.deltaTime;
+            currentVelocity = Time.deltaTime > 0 ? (tpPosition - _prevPosition).magnitude / Time.deltaTime : 0;
             _prevPosition = tpPosition;
             _velocity = currentVelocity;
 
@@ -277,7 +276,7 @@ public class SmoothFollow : MonoBehaviour
             wantedPosition = Vector3.Lerp(tpPosition, wantedPosition, Time.deltaTime * damping);
             if (!_player.IsDead) tpPosition = wantedPosition;
             
-            currentVelocity = (tpPosition - _prevPosition).magnitude / Time.deltaTime;
+            currentVelocity = Time.deltaTime > 0 ? (tpPosition - _prevPosition).magnitude / Time.deltaTime : 0;
             _prevPosition = tpPosition;
             _velocity = currentVelocity;
 
@@ -383,6 +382,7 @@ public class SmoothFollow : MonoBehaviour
     public void ConstantShake(bool enabled)
     {
         StopCoroutine("CameraShakeConst");
+        IsShaking = false;
         if (enabled)
         {
             StartCoroutine("CameraShakeConst", 0.2f);
@@ -475,7 +475,7 @@ public class SmoothFollow : MonoBehaviour
             wantedPosition = Vector3.Lerp(tpPosition, goalPosition, Time.deltaTime * newDamping);
             if (!_player.IsDead) tpPosition = wantedPosition;
 
-            currentVelocity = (tpPosition - _prevPosition).magnitude / Time.deltaTime;
+            currentVelocity = Time.deltaTime > 0 ? (tpPosition - _prevPosition).magnitude / Time.deltaTime : 0;
             _prevPosition = tpPosition;
             _velocity = currentVelocity;
            
