@@ -398,6 +398,7 @@ namespace Example
             world.SegmentWidth = SegmentWidth;
             world.SegmentHeight = SegmentLength;
             world.BonusSegmentHeight = SegmentLength;
+            Set(world, "_bonusLevelAnimationTime", 1.5f);
             world.StartSegmentIndex = 0;
             world.MenuSegment = menuSegment;
             world.MenuNode = Prototype("Menu", PrefabPrototype.ESegmentType.Forward, 1, 0, WorldDirection.North, menuSegment);

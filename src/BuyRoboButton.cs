@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class BuyRoboButton : MenuButton
 {
-	void Start () 
+	protected override void Init () 
     {
 	}
 

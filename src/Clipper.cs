@@ -21,8 +21,8 @@ public class Clipper : MonoBehaviour
 		float r = transform.localScale.x / 2f;
 		
 		float s = 1f / (r - l);		
-		Matrix4x4 scaleMatrix = Matrix4x4.TRS(new Vector3(-l, 0f, 0f), Quaternion.identity, new Vector3(s, s, s));
-		Shader.SetGlobalMatrix("_ClipTextureMatrix", transform.worldToLocalMatrix * scaleMatrix);
+		Matrix4x4 scaleMatrix = Matrix4x4.TRS(new Vector3(-l * s, 0f, 0f), Quaternion.identity, new Vector3(s, s, s));
+		Shader.SetGlobalMatrix("_ClipTextureMatrix", scaleMatrix * transform.worldToLocalMatrix);
     }
 	void OnRenderObject () 
     {
@@ -33,7 +33,7 @@ public class Clipper : MonoBehaviour
 		float r = transform.localScale.x / 2f;
 		
 		float s = 1f / (r - l);		
-		Matrix4x4 scaleMatrix = Matrix4x4.TRS(new Vector3(-l, 0f, 0f), Quaternion.identity, new Vector3(s, s, s));
-		Shader.SetGlobalMatrix("_ClipTextureMatrix", transform.worldToLocalMatrix * scaleMatrix);
+		Matrix4x4 scaleMatrix = Matrix4x4.TRS(new Vector3(-l * s, 0f, 0f), Quaternion.identity, new Vector3(s, s, s));
+		Shader.SetGlobalMatrix("_ClipTextureMatrix", scaleMatrix * transform.worldToLocalMatrix);
 	}
 }

@@ -71,9 +71,10 @@ public class ImportSpline : MonoBehaviour
 	private static Vector3[] GetPoints(Mesh mMesh, Transform transform, Vector3 posmod)
 	{
 		
-		//Apply mods for offsets at the bottom
-		float yAxisOffset = 0;
-		int startPoint = 0;
+		//Apply mods for offsets at the bottom, from the inspector of the object's ImportSpline
+		ImportSpline spline = transform.GetComponent<ImportSpline>();
+		float yAxisOffset = spline != null ? spline.YAxisOffset : 0;
+		int startPoint = spline != null ? spline.StartPoint : 0;
 		
 		//Instantiate new array to be touched up
 		Vector3[] points = (Vector3[])mMesh.vertices.Clone();
@@ -81,11 +82,11 @@ public class ImportSpline : MonoBehaviour
 		//Offset each point to occupy area relative to [MeshFilter] object
 		for (int i = 0; i < points.Length; i++)
 		{
-			//Apply rotation offsets
-			points[i] = transform.rotation * points[i];
 			points[i].x *= transform.localScale.x;
 			points[i].y *= transform.localScale.y;
 			points[i].z *= transform.localScale.z;
+			//Apply rotation offsets
+			points[i] = transform.rotation * points[i];
 			//Apply position of [MeshFilter] parent object
 			points[i] = points[i] + transform.position + posmod;
 			//Change y axis coord with offset from inspector

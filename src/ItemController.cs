@@ -19,7 +19,7 @@ public class ItemController : MenuButton
 
 	public static bool diamondlvl = false;
     private int itemLevel = 1;
-    void Start()
+    protected override void Init()
     {
         Prepare();
         SetItemlevel(itemLevel);

@@ -4,7 +4,7 @@ using UnityEngine;
 [AddComponentMenu("Menu/Basics/Switch Button")]
 public class MenuButtonSwitch : MenuButton 
 {
-	void Start () 
+	protected override void Init () 
     {
 	
 	}

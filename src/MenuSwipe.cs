@@ -31,6 +31,12 @@ public abstract class MenuSwipe : MonoBehaviour
 		TalvemexInputManager.Swipe -= OnSwipe;
 	}
 	
+	// The swipe event is static and outlives the scene, so a destroyed component leaves it.
+	private void OnDestroy()
+	{
+		UnsubscribeSwipeEvent();
+	}
+	
 	protected abstract void OnSwipe(TalvemexInputManager.ESwipeDirection swipeDirection);
 	
 }

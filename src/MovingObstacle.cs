@@ -52,9 +52,7 @@ public class MovingObstacle : MonoBehaviour
 		// Rolled again on every Reset, so an obstacle can be absent on one pass and present on the
 		// next; with spawnProbability 0.5 roughly half the passes show it.
 		double prob = WorldManager.Random.NextDouble ();
-		if (prob <= spawnProbability) {
-			IsAwake = true;
-		}
+		IsAwake = prob <= spawnProbability;
 		if (IsAwake) {
 
 			_object.gameObject.SetActive (true);

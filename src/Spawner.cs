@@ -56,9 +56,8 @@ public class Spawner : SingletonBehaviour<Spawner>
 
         GameObject cachedGO = targetCache.GetNextObjectInCache();
 
-        // Only the position is applied to cached objects; the rotation argument is used only on
-        // the instantiate path.
         cachedGO.transform.position = position;
+        cachedGO.transform.rotation = rotation;
 
         SingletonBehaviour<Spawner>.Instance.activeCachedObjects[cachedGO] = true;
 
@@ -79,6 +78,7 @@ public class Spawner : SingletonBehaviour<Spawner>
         if (SingletonBehaviour<Spawner>.Instance && SingletonBehaviour<Spawner>.Instance.activeCachedObjects.ContainsKey(objectToDestroy))
         {
             SingletonBehaviour<Spawner>.Instance.activeCachedObjects[objectToDestroy] = false;
+            objectToDestroy.SetActive(false);
         }
         else
         {

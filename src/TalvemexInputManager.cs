@@ -69,7 +69,7 @@ public class TalvemexInputManager : MonoBehaviour
 	{
 		if (!imteLockTimeEnabled) return;
 		
-		itemLockTime -= Time.deltaTime;
+		itemLockTime -= Time.unscaledDeltaTime;
 		
 		if (itemLockTime > 0) return;
 		
@@ -118,8 +118,7 @@ public class TalvemexInputManager : MonoBehaviour
             {
                 UpdateTouch(touch.position);
 
-                // Only finger 0 starts a swipe, but every ended touch finishes one against finger
-                // 0's start point.
+                // Only finger 0 starts a swipe, and only its ended touch finishes one.
                 if (touch.fingerId == 0)
                 {
                     UpdateSwipeBegin(touch.position);
@@ -136,7 +135,10 @@ public class TalvemexInputManager : MonoBehaviour
             else if (touch.phase == TouchPhase.Ended)
             {
                 UpdateTouchEnd(touch.position);
-                UpdateSwipeEnd(touch.position);
+                if (touch.fingerId == 0)
+                {
+                    UpdateSwipeEnd(touch.position);
+                }
             }
 
         }

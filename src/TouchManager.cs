@@ -657,10 +657,13 @@ public class TouchManager {
 					}
 				}
 				
-				// Add new finger
-				if (isNewFinger){
+				// Add new finger, while a pool slot is free
+				if (isNewFinger && Fingers.Count < MAX_FINGERS){
 					
-					// Pool slots are handed out round-robin: 0, 1, 2, 0, ...
+					// Pool slots are handed out round-robin: 0, 1, 2, 0, ..., skipping those still listed
+					while (Fingers.Contains(fingerPool[fingerCounter])){
+						fingerCounter = (fingerCounter + 1)%MAX_FINGERS;
+					}
 					FingerInfo finger = fingerPool[fingerCounter];
 					
 					finger.Id = fingerId;

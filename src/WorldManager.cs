@@ -44,6 +44,7 @@ public class WorldManager : SingletonBehaviour<WorldManager>
     public bool Debug_IsDefaultPrefabEnabled = false;
     public int[] Debug_DefaultPrefabNum;
     public bool IsInit = false;
+    [SerializeField]
     private float _bonusLevelAnimationTime;
     bool isMenuSegment = false;
 

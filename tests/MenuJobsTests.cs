@@ -57,7 +57,9 @@ namespace Tests
             Do("swipe left");
             Assert.False(Shown("bar_coins"));
 
-            Do("tap settings_button", "tap sound_switch");
+            Do("tap settings_button");
+            Assert.False(Obj("sound_switch").transform.Find("marked").renderer.enabled);
+            Do("tap sound_switch");
             Assert.Contains("text sound_switch: sound_switch [marked]", Do("show"));
             Do("tap sound_switch");
             Assert.False(Obj("sound_switch").GetComponent<MenuButton>().Marked);

@@ -219,6 +219,22 @@ namespace Tests
         // ------------------------------------------------------------------ splines and lanes
 
         [Fact]
+        public void Spline_waypoints_take_the_objects_scale_rotation_offset_and_start_point()
+        {
+            Menu();
+            ImportSpline spline = One<WorldManager>().MenuSegment.GetComponentInChildren<ImportSpline>();
+            Transform t = spline.transform;
+            t.rotation = Quaternion.Euler(0, 90, 0);
+            t.localScale = new Vector3(2, 1, 3);
+            spline.YAxisOffset = 1;
+            spline.StartPoint = 1;
+            Vector3[] vertices = spline.GetComponent<MeshFilter>().sharedMesh.vertices;
+            Vector3[,] waypoints = spline.GetWaypoints(3);
+            Vector3 expected = t.TransformPoint(vertices[1]) + Vector3.up;
+            Assert.True((waypoints[0, 0] - expected).magnitude < 0.001f, waypoints[0, 0] + " " + expected);
+        }
+
+        [Fact]
         public void Bezier_passes_its_ends_and_handles_are_offsets()
         {
             Bezier curve = new Bezier(Vector3.zero, new Vector3(0, 0, 1), new Vector3(0, 0, -1), new Vector3(0, 0, 3));
@@ -280,6 +296,31 @@ namespace Tests
         }
 
         [Fact]
+        public void A_fourth_finger_leaves_the_three_listed_ones_so_a_double_tap_still_counts()
+        {
+            Run(save: () => UserData.upgradeLevel_immortal = 1);
+            Vector2 one = new Vector2(100, 100), three = new Vector2(500, 300);
+            foreach (int finger in new[] { 1, 2 })
+            {
+                Host.QueueTouch(finger, one * finger, TouchPhase.Began);
+                Host.Frame();
+                Host.QueueTouch(finger, one * finger, TouchPhase.Ended);
+                Host.Frame();
+            }
+            Host.QueueTouch(3, three, TouchPhase.Began);
+            Host.Frame();
+            foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+            {
+                Host.QueueTouch(3, three, TouchPhase.Stationary);
+                Host.QueueTouch(4, three * 0.5f, phase);
+                Host.Frame();
+            }
+            Host.QueueTouch(1, one, TouchPhase.Began);
+            Host.Frame();
+            Assert.True(Player.IsImmortal);
+        }
+
+        [Fact]
         public void Magnet_pickup_pulls_coins_on_its_timer()
         {
             Run(scene: OnlyPowerUp(CollectableManager.PowerUpType.CollectAll));
@@ -300,6 +341,12 @@ namespace Tests
             Assert.False(tower.bullet.renderer.enabled);
             Assert.True(Until(() => tower.bullet.renderer.enabled, 3));
             Assert.True(Until(() => Host.SceneObjects().Any(o => o.name == "Car" && o.activeInHierarchy && o.transform.localPosition.z > -3.5f), 40));
+            GameObject car = Host.SceneObjects().First(o => o.name == "Car" && o.activeInHierarchy && o.transform.localPosition.z > -3.5f);
+            MovingObstacle moving = car.transform.parent.GetComponent<MovingObstacle>();
+            moving.spawnProbability = -1;
+            moving.IsHit = true;
+            Do("wait " + (moving.resetTime + 0.5f));
+            Assert.False(car.activeSelf);
         }
 
         // ------------------------------------------------------------------ revive and the store
@@ -319,6 +366,8 @@ namespace Tests
             Do("tap DeathCounter", "wait 1");
             Assert.False(Player.IsDead);
             Assert.Equal(0, UserData.upgradeLevel_diamonds);
+            Do("wait 1.5");
+            Assert.False(counter.isShown);
 
             GoogleIAB.setTestPaying(false);
             UserData.upgradeLevel_diamonds = 1;

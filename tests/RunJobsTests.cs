@@ -112,8 +112,9 @@ namespace Tests
             Assert.True(Until(() => GameObject.Find("CameraFade") != null, 20));
             Assert.True(Until(() => world.BonusLevelEnabled, 2));
             Assert.True(GameManager.IsBonusLevel);
-            Do("wait 1");
+            Do("wait 2");
             Assert.Contains("BonusLevel", One<global::Hud>().PowerUpsText.text);
+            Assert.InRange(BonusLevelController.animationTime, 0f, 1.5f);
             Assert.True(Until(() => !world.BonusLevelEnabled, 15));
             Assert.False(GameManager.IsBonusLevel);
             Assert.False(Player.IsDead);
@@ -137,6 +138,8 @@ namespace Tests
             Assert.Contains("text race_points: " + points, shown);
             UserData.Load();
             Assert.Equal(100 + coins, UserData.coins);
+            Do("swipe right");
+            Assert.Empty(Host.Errors);
         }
 
         [Fact]
@@ -144,9 +147,11 @@ namespace Tests
         {
             Run();
             TimeController.Pause();
+            TalvemexInputManager.LockAllItemForTime();
             float pos = Player.pos;
             Do("wait 1");
             Assert.Equal(pos, Player.pos);
+            Assert.False(TalvemexInputManager.ItemsLocked);
             TimeController.Run();
             Do("wait 1");
             Assert.True(Player.pos > pos + 2);
@@ -160,8 +165,14 @@ namespace Tests
             Transform menu = Obj("Menu Root").transform;
             Assert.True((menu.position - (camera.position + camera.forward * 5)).magnitude < 0.01f);
             Assert.Equal(2001, Obj("RenderQueue").renderer.sharedMaterial.renderQueue);
-            Do("tap achievements_button", "wait 0.1");
-            Assert.NotEqual(Matrix4x4.identity, Shader.GetGlobalMatrix("_ClipTextureMatrix"));
+            Do("tap achievements_button");
+            Transform clipper = Obj("scroll").transform;
+            clipper.localScale = new Vector3(4, 1, 1);
+            clipper.position += Vector3.right;
+            Do("wait 0.1");
+            Matrix4x4 clip = Shader.GetGlobalMatrix("_ClipTextureMatrix");
+            Assert.Equal(0f, clip.MultiplyVector(clipper.TransformPoint(-2, 0, 0)).x + clip.m03, 3);
+            Assert.Equal(1f, clip.MultiplyVector(clipper.TransformPoint(2, 0, 0)).x + clip.m03, 3);
             Material curved = Obj("Ground").renderer.sharedMaterial;
             Do("tap achievements_back", "tap play", "wait 10");
             Assert.NotEqual(0f, curved.GetVector("_QOffset").x);

@@ -12,6 +12,8 @@ namespace UnityEngine
 
         /// <summary>Frame time x timeScale; inside FixedUpdate it reads fixedDeltaTime, like Unity.</summary>
         public static float deltaTime { get { return s_InFixedStep ? s_FixedDeltaTime : s_DeltaTime; } }
+        /// <summary>Frame time, whatever the timeScale.</summary>
+        public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
         public static float fixedDeltaTime { get { return s_FixedDeltaTime; } set { s_FixedDeltaTime = value; } }
         public static float time { get { return (float)s_Time; } }
         public static float timeSinceLevelLoad { get { return (float)s_TimeSinceLevelLoad; } }
