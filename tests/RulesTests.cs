@@ -340,8 +340,9 @@ namespace Tests
             tower.RestartAnimation();
             Assert.False(tower.bullet.renderer.enabled);
             Assert.True(Until(() => tower.bullet.renderer.enabled, 3));
-            Assert.True(Until(() => Host.SceneObjects().Any(o => o.name == "Car" && o.activeInHierarchy && o.transform.localPosition.z > -3.5f), 40));
-            GameObject car = Host.SceneObjects().First(o => o.name == "Car" && o.activeInHierarchy && o.transform.localPosition.z > -3.5f);
+            System.Func<GameObject, bool> movingCar = o => o.name == "Car" && o.activeInHierarchy && o.transform.localPosition.z > -3.5f;
+            Assert.True(Until(() => Host.SceneObjects().Any(movingCar), 40));
+            GameObject car = Host.SceneObjects().First(movingCar);
             MovingObstacle moving = car.transform.parent.GetComponent<MovingObstacle>();
             moving.spawnProbability = -1;
             moving.IsHit = true;
