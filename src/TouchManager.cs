@@ -177,6 +177,8 @@ public class TouchManager {
 				// Start swip change on first detection of the direction
 				if(lastSwipeDirection != this.SwipeDirection && lastSwipeDirection == 0){
 					SwipeDirectionBegin = this.SwipeDirection;
+					// A swipe is no tap, so its Began waits for no double tap
+					DoubleTapTimer = 0.0f;
 				}else{
 					SwipeDirectionBegin = SwipeDirection.None;
 				}
@@ -185,6 +187,7 @@ public class TouchManager {
 			case TouchPhase.Stationary:
 			
 				TouchPosition = touchPosition;
+				SwipeDirectionBegin = SwipeDirection.None;
 				break;
 			// Ended clears direction and part but leaves DoubleTapTimer running, so the finger can
 			// stay listed.

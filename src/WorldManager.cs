@@ -613,6 +613,12 @@ public class WorldManager : SingletonBehaviour<WorldManager>
         {
             i.ReleaseAll();
         }
+        // The menu segment is never a start node again, so one still waiting to be hidden goes now.
+        if (isMenuSegment)
+        {
+            MenuSegment.SetActive(false);
+            isMenuSegment = false;
+        }
         ToDelete.Clear();
         CreatedDepth = 0;
         if (BonusLevelEnabled)

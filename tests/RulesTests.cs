@@ -247,8 +247,19 @@ namespace Tests
         public void Pressing_into_the_edge_lane_costs_a_heart()
         {
             Run();
-            Do("swipe left", "wait 0.5");
+            Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f), end = centre - new Vector2(Screen.height / 3f, 0);
+            Host.QueueTouch(0, centre, TouchPhase.Began);
+            Host.Frame();
+            Host.QueueTouch(0, end, TouchPhase.Moved);
+            for (int i = 0; i < 20; i++)
+            {
+                Host.Frame();
+                Host.QueueTouch(0, end, TouchPhase.Stationary);
+            }
+            Host.QueueTouch(0, end, TouchPhase.Ended);
+            Do("wait 0.5");
             Assert.Equal(0, Player.currentSpline);
+            Assert.Equal(2, One<CharacterManager>().Life);
             Do("swipe left", "wait 0.2");
             Assert.Equal(0, Player.currentSpline);
             Assert.Equal(1, One<CharacterManager>().Life);

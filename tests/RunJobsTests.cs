@@ -43,6 +43,8 @@ namespace Tests
         public void Swipes_change_lane_jump_and_roll_and_a_double_tap_uses_immortality()
         {
             Run(save: () => UserData.upgradeLevel_immortal = 2);
+            Do("swipe left", "swipe right", "wait 1");
+            Assert.False(Player.IsImmortal);
             Do("swipe left", "wait 0.5");
             Assert.Equal(0, Player.currentSpline);
             Do("swipe right", "wait 0.5");
@@ -111,6 +113,7 @@ namespace Tests
             WorldManager world = One<WorldManager>();
             Assert.True(Until(() => GameObject.Find("CameraFade") != null, 20));
             Assert.True(Until(() => world.BonusLevelEnabled, 2));
+            Assert.False(world.MenuSegment.activeSelf);
             Assert.True(GameManager.IsBonusLevel);
             Do("wait 2");
             Assert.Contains("BonusLevel", One<global::Hud>().PowerUpsText.text);
