@@ -73,47 +73,46 @@ public class WorldManager : SingletonBehaviour<WorldManager>
             }
             BonusLevelPool = new PoolingSystem<GameObject>(BonusSegment.Prefab, 8);
             float sum = 0f;
-            foreach (var worlds in WorldsList)
+            foreach (var world in WorldsList)
             {
-                sum += worlds.WorldProbability;
-                if (worlds.Exclude)
+                sum += world.WorldProbability;
+                if (world.Exclude)
                 {
-                    bool flag = false;
+                    bool isExcluded = false;
                     // Sized on the assumption that every excluded id is distinct and inside the
                     // Segments range. A duplicate or out-of-range id leaves trailing zeros, which
                     // point at segment 0.
-                    int[] newNums = new int[Segments.Length - worlds.SegmentList.Length];
-                    int k = 0;
+                    int[] includedSegments = new int[Segments.Length - world.SegmentList.Length];
                     int counter = 0;
                     for (int i = 0; i < Segments.Length; i++)
                     {
 
-                        flag = false;
-                        foreach (var exclude in worlds.SegmentList)
+                        isExcluded = false;
+                        foreach (var exclude in world.SegmentList)
                         {
                             if (i == exclude)
                             {
-                                flag = true;
+                                isExcluded = true;
                                 break;
                             }
                         }
-                        if (flag)
+                        if (isExcluded)
                             continue;
                         else
                         {
-                            newNums[counter] = i;
+                            includedSegments[counter] = i;
                             counter++;
                         }
 
                     }
-                    worlds.SegmentList = newNums;  
+                    world.SegmentList = includedSegments;  
                 }
             }
             // Example: weights 2 and 6 become 0.25 and 0.75, which the cumulative pick in
             // GetPrefab relies on.
-            foreach (var worlds in WorldsList)
+            foreach (var world in WorldsList)
             {
-                worlds.WorldProbability = worlds.WorldProbability / sum;
+                world.WorldProbability = world.WorldProbability / sum;
             }
         }
     }
@@ -145,8 +144,7 @@ public class WorldManager : SingletonBehaviour<WorldManager>
             BonusLevelController.animationTime += Time.deltaTime;
             if (BonusLevelController.animationTime > _bonusLevelAnimationTime)
             {
-                float temp = BonusLevelController.animationTime - _bonusLevelAnimationTime;
-                BonusLevelController.animationTime = temp;
+                BonusLevelController.animationTime -= _bonusLevelAnimationTime;
             }
         }
     }
@@ -157,26 +155,26 @@ public class WorldManager : SingletonBehaviour<WorldManager>
     /// </summary>
     public GameObject GetPowerUp()
     {
-        GameObject gameObject = null;
+        GameObject powerUp = null;
         if (!PowerUpManager.PrefabCollectAll.activeInHierarchy)
         {
-            gameObject = PowerUpManager.PrefabCollectAll;
+            powerUp = PowerUpManager.PrefabCollectAll;
         }
         else if (!PowerUpManager.PrefabDoublePoints.activeInHierarchy)
         {
-            gameObject = PowerUpManager.PrefabDoublePoints;
+            powerUp = PowerUpManager.PrefabDoublePoints;
         }
         else if (!PowerUpManager.PrefabPowerUpLife.activeInHierarchy)
         {
-            gameObject = PowerUpManager.PrefabPowerUpLife;
+            powerUp = PowerUpManager.PrefabPowerUpLife;
         }
 
-        if (gameObject != null)
+        if (powerUp != null)
         {
-            gameObject.transform.parent = null;
-            gameObject.GetComponent<Collectable>().Reset();
+            powerUp.transform.parent = null;
+            powerUp.GetComponent<Collectable>().Reset();
         }
-        return gameObject;
+        return powerUp;
     }
 
     /// <summary>
@@ -186,14 +184,14 @@ public class WorldManager : SingletonBehaviour<WorldManager>
     {
         if (currentNode.NodeExits.Count > 1)
         {
-            int temp = 0;
+            int exitIndex = 0;
             foreach (var conn in currentNode.NodePrefab.Exits)
             {
                 if(conn.splineConnection == SingletonBehaviour<PlayerMove>.Instance.GetCurrentSpline())
                 {
-                    navMeshNum = temp;
+                    navMeshNum = exitIndex;
                 }
-                temp++;
+                exitIndex++;
             }
         }
 
@@ -219,18 +217,18 @@ public class WorldManager : SingletonBehaviour<WorldManager>
             }
         }
         ToDelete.Clear();
-        MapNode toReturn = currentNode.NodeExits[navMeshNum];
+        MapNode nextNode = currentNode.NodeExits[navMeshNum];
         // Throws if nothing has subscribed to OnNodeEnd.
         OnNodeEnd();
         // Branches the player did not take are queued for release along with all their
         // descendants.
         foreach (var i in currentNode.NodeExits)
         {
-            if (toReturn != i)
+            if (nextNode != i)
                 DestroyRecursivly(i);
         }
         ToDelete.Add(currentNode);
-        currentNode = toReturn;
+        currentNode = nextNode;
         OnNodeChange(currentNode);
     }
 
@@ -268,12 +266,12 @@ public class WorldManager : SingletonBehaviour<WorldManager>
             MapNode tempMapNode = null;
             foreach (var i in EndSegments)
             {
-                // This local hides the lastSegment field. OrderNumber of the new node is read back
-                // from the field, which GetPrefab sets.
-                int lastSegment = i.OrderNumber;
+                // OrderNumber of the new node is read back from the lastSegment field, which
+                // GetPrefab sets.
+                int parentSegment = i.OrderNumber;
                 foreach (var exit in i.NodePrefab.Exits)
                 {
-                    tempMapNode = CreateNode(GetPrefab(lastSegment), i, exit);
+                    tempMapNode = CreateNode(GetPrefab(parentSegment), i, exit);
                     tempMapNode.OrderNumber = this.lastSegment;
                     if (BonusLevelEnabled)
                     {
@@ -361,42 +359,42 @@ public class WorldManager : SingletonBehaviour<WorldManager>
     /// </summary>
     MapNode GetStartNode()
     {
-        MapNode t = new MapNode
+        MapNode startNode = new MapNode
         {
             Position = new Vector3(0, 0, 0),
             NodePrefab = BonusLevelEnabled ? BonusSegment : Segments[StartSegmentIndex]
         };
         if (BonusLevelEnabled)
         {
-            t.RelatedNode = BonusLevelPool.GetElement();
+            startNode.RelatedNode = BonusLevelPool.GetElement();
         }
         else
         {
             if (!IsInit)
             {
-                t.RelatedNode = MenuSegment;
-                t.NodePrefab = MenuNode;
+                startNode.RelatedNode = MenuSegment;
+                startNode.NodePrefab = MenuNode;
                 IsInit = true;
                 isMenuSegment = true;
             }
             else
             {
-                t.RelatedNode = SegmentsPool[StartSegmentIndex].GetElement();
+                startNode.RelatedNode = SegmentsPool[StartSegmentIndex].GetElement();
             }
         }
-        t.RelatedNode.transform.rotation = Quaternion.identity;
-        t.TotalRotation = Quaternion.identity;
-        t.RelatedNode.transform.position = new Vector3(0, 0, 0);
-        t.RelatedNode.name = t.RelatedNode.name + "_" + t.nodeIdentifier;
-        t.RelatedNode.SetActive(true);
-        MovingObstacle[] obs = t.RelatedNode.GetComponentsInChildren<MovingObstacle>();
+        startNode.RelatedNode.transform.rotation = Quaternion.identity;
+        startNode.TotalRotation = Quaternion.identity;
+        startNode.RelatedNode.transform.position = new Vector3(0, 0, 0);
+        startNode.RelatedNode.name = startNode.RelatedNode.name + "_" + startNode.nodeIdentifier;
+        startNode.RelatedNode.SetActive(true);
+        MovingObstacle[] obs = startNode.RelatedNode.GetComponentsInChildren<MovingObstacle>();
         foreach (var ob in obs)
         {
             ob.gameObject.SetActive(false);
         }
-        CollectableManager collectable = t.RelatedNode.GetComponentInChildren<CollectableManager>();
+        CollectableManager collectable = startNode.RelatedNode.GetComponentInChildren<CollectableManager>();
         collectable.SetCollectable();
-        return t;
+        return startNode;
     }
 
     /// <summary>
@@ -463,7 +461,7 @@ public class WorldManager : SingletonBehaviour<WorldManager>
         transform.localRotation *= Quaternion.AngleAxis(90 * horizontalRotation, Vector3.up);
         transform.localRotation *= Quaternion.AngleAxis(90 * verticalRotation, Vector3.right);
         // TotalRotation gathers every turn from the start node onward and is the rotation finally
-        // applied at line 418.
+        // applied at the end of this method.
         toReturn.TotalRotation = (Previous.TotalRotation * Quaternion.AngleAxis(90 * horizontalRotation, Vector3.up) * Quaternion.AngleAxis(90 * verticalRotation, Vector3.right));
         toReturn.ID[0] = (int)toReturn.TotalRotation.eulerAngles.x / 90;
         toReturn.ID[1] = (int)toReturn.TotalRotation.eulerAngles.y / 90;
@@ -479,8 +477,7 @@ public class WorldManager : SingletonBehaviour<WorldManager>
     Vector3 RelativePosition(MapNode First, MapNode Second, ConnectionPoint Exit)
     {
         // The offset puts the new node's entrance on top of the parent's exit.
-        Vector3 d = ConnectionPosition(First, Exit) - ConnectionPosition(Second, Second.NodePrefab.Entrance);
-        return d;
+        return ConnectionPosition(First, Exit) - ConnectionPosition(Second, Second.NodePrefab.Entrance);
     }
 
     public Vector3 ConnectionPosition(MapNode Segment, ConnectionPoint ex)
@@ -510,16 +507,8 @@ public class WorldManager : SingletonBehaviour<WorldManager>
         }
         // The vertical offset is 20 units per step, -20, 0 or 20.
         y = (int)ex.Vertical * 20;
-        Vector3 temp = new Vector3(-x, y, -z);
-        if (Segment.Rotation != 0)
-        {
-            Quaternion rotation = Quaternion.AngleAxis(90 * Segment.Rotation, Vector3.up);
-        }
-        if (Segment.VerticalRotation != 0)
-        {
-            Quaternion rotation = Quaternion.AngleAxis(90 * Segment.VerticalRotation, Vector3.right);
-        }
-        return Segment.TotalRotation * temp;
+        Vector3 offset = new Vector3(-x, y, -z);
+        return Segment.TotalRotation * offset;
     }
 
     PrefabPrototype GetPrefab(int lastPrefab = -1)
