@@ -109,13 +109,13 @@ public class ImportSpline : MonoBehaviour
 			Vector3[] temp = (Vector3[])points.Clone();
 			int tempLength = points.Length;
 			
-			//try copying the elements on startPoint index to the index - res ("new" zero index)
+			//try copying the elements on startPoint index to the index - startPoint ("new" zero index)
 			for (int i = startPoint; i < tempLength; i++)
 			{
 				points[i-startPoint] = temp[i];
 			}
 			
-			//copy the rest of the elements "before" the res index to the positions left empty behind the former
+			//copy the rest of the elements "before" the startPoint index to the positions left empty behind the former
 			for (int i = 0; i < startPoint; i++)
 			{
 				points[tempLength - startPoint + i] = temp[i];

@@ -65,18 +65,15 @@ public class SplineInfo
 	
 	public Quaternion getRotation(int splineMeshNum, int spline, float distance, Transform localWorld)
 	{
-		float length = lengths[splineMeshNum][spline];
 		float[] progress = progresses[splineMeshNum][spline];
 		Vector3[] interpolation = interpolatedPoints[splineMeshNum][spline];
-		int index = -1;
-		index = getIdx(0, progress.Length-1, distance, progress);
+		int index = getIdx(0, progress.Length-1, distance, progress);
 		if (index > 0) index--;
 		Quaternion result = Quaternion.identity;
 		Vector3 newUp;
 		int size = progress.Length / Pieces;
 		Vector3 right = localWorld.right;
         Vector3 up = localWorld.up;
-        Vector3 forward = localWorld.forward;
 		if (index < 1)
 		{
 			Vector3 first = (interpolatedPoints[splineMeshNum][spline][1] - interpolatedPoints[splineMeshNum][spline][0]).normalized;
@@ -119,12 +116,12 @@ public class SplineInfo
 		}
 		else
 		{
-			float length1 = (interpolation[index + 1] - interpolation[index]).magnitude;
-			float length2 = distance - progress[index];
+			float segmentLength = (interpolation[index + 1] - interpolation[index]).magnitude;
+			float distanceInSegment = distance - progress[index];
 			float slerpRatio = 0;
-			if (length1 != 0)
+			if (segmentLength != 0)
 			{
-				slerpRatio = length2 / length1;
+				slerpRatio = distanceInSegment / segmentLength;
 			}
             Vector3 first = (interpolatedPoints[splineMeshNum][spline][index + 1] - interpolatedPoints[splineMeshNum][spline][index]).normalized;
 			first = VectorCut(first);
@@ -157,9 +154,9 @@ public class SplineInfo
 				newUp = right;
 			}
 			Vector3 newUp2 = Vector3.Cross(second, newUp).normalized;
-			if (length2 / length1 > 1)
+			if (distanceInSegment / segmentLength > 1)
 			{
-				Debug.Log("Ratio: " + length2 / length1);
+				Debug.Log("Ratio: " + distanceInSegment / segmentLength);
 			}
 			result = Quaternion.Slerp(result1,
 				Quaternion.LookRotation(second, newUp2), 
@@ -177,11 +174,11 @@ public class SplineInfo
 	    return vector;
 	}
 
-	int getIdx(int s, int e, float value, float[] prg)
+	int getIdx(int start, int end, float value, float[] progress)
 	{	
-		if (e == s) return e;
-		if (value <= prg[(s+e) / 2]) return getIdx(s, (s+e)/2, value, prg);
-		return getIdx((s+e) / 2 + 1, e, value, prg);
+		if (end == start) return end;
+		if (value <= progress[(start+end) / 2]) return getIdx(start, (start+end)/2, value, progress);
+		return getIdx((start+end) / 2 + 1, end, value, progress);
 	}
 	public float GetDistance(int splineMeshNum, int spline, float ratio)
 	{
@@ -195,17 +192,16 @@ public class SplineInfo
 		var pointsCount = interpolatedPoints[splineMeshNum][spline].Length - 1;
 		float[] progress = progresses[splineMeshNum][spline];
 		Vector3[] interpolation = interpolatedPoints[splineMeshNum][spline];
-		int index = -1;
-		index = getIdx(0, progress.Length - 1, distance, progress);
+		int index = getIdx(0, progress.Length - 1, distance, progress);
 		if (index > 0) index--;
 		if (distance > length) return 1;
-		float nDistance = distance - progress[index];
-		float normDistance = (interpolation[index + 1]
+		float distanceInSegment = distance - progress[index];
+		float segmentLength = (interpolation[index + 1]
 			- interpolation[index])
 			.magnitude;
-		var ratioDistance = nDistance/normDistance;
+		var ratioDistance = distanceInSegment/segmentLength;
 
-		var ratio = (float)index/(float)pointsCount + ratioDistance*1f / (float)pointsCount;
+		var ratio = (float)index/pointsCount + ratioDistance / pointsCount;
 		
 		return ratio;
 	}
@@ -215,24 +211,19 @@ public class SplineInfo
 		float length = lengths[splineMeshNum][spline];
 		float[] progress = progresses[splineMeshNum][spline];
 		float[] nextProgres = progresses[splineMeshNum][nextSpline];
-		int index = -1;
-		index = getIdx(0, progress.Length - 1, distance, progress);
+		int index = getIdx(0, progress.Length - 1, distance, progress);
 		if (index > 0) index--;
 		if (distance > length) return 1;
 		var progressDistance = progress[index + 1] - progress[index];
 		var scaleFactor = (distance - progress[index])/progressDistance;
-		float nDistance = distance - progress[index];
-		var nextRelative = nextProgres[index] + scaleFactor*(nextProgres[index + 1] - nextProgres[index]);
-		float normDistance = nextRelative;
-		return normDistance;
+		return nextProgres[index] + scaleFactor*(nextProgres[index + 1] - nextProgres[index]);
 	}
 	public Vector3 GetNormalizedPosition(int splineMeshNum, int spline, float ratio)
 	{
 		var length = lengths[splineMeshNum][spline];
 		var distance = length * ratio;
 		bool success;
-		var position = getPos(splineMeshNum, spline, distance, out success);
-		return position;
+		return getPos(splineMeshNum, spline, distance, out success);
 	}
 	#region getters
 	public Vector3 getPos(int splineMeshNum, int spline, float distance, out bool success)
@@ -241,16 +232,15 @@ public class SplineInfo
 		float length = lengths[splineMeshNum][spline];
 		float[] progress = progresses[splineMeshNum][spline];
 		Vector3[] interpolation = interpolatedPoints[splineMeshNum][spline];
-		int index = -1;
-		index = getIdx(0, progress.Length - 1, distance, progress);
+		int index = getIdx(0, progress.Length - 1, distance, progress);
 		if (index > 0) index--;
 		if (distance > length) return Vector3.zero;
-		float nDistance = distance - progress[index];
-		float normDistance = (interpolation[index + 1]
+		float distanceInSegment = distance - progress[index];
+		float segmentLength = (interpolation[index + 1]
 			- interpolation[index])
 			.magnitude;
 		success = true;
-		return Vector3.Lerp(interpolation[index], interpolation[index + 1], nDistance / normDistance);
+		return Vector3.Lerp(interpolation[index], interpolation[index + 1], distanceInSegment / segmentLength);
 	}
 	#endregion
 }

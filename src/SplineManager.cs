@@ -7,7 +7,7 @@ public class SplineManager
 {
 	private static SplineManager mgr;
 	
-	private static int num = 3;
+	private static int splinesPerMesh = 3;
 
 	private Dictionary<Guid, SplineInfo> segments = new Dictionary<Guid, SplineInfo>();
 
@@ -32,7 +32,7 @@ public class SplineManager
 				{
 					count ++;
 				    Vector3 offset = -m.RelatedNode.transform.position;
-					points.Add(ImportSpline.GetWaypoints(tr.gameObject.GetComponent<MeshFilter>().mesh, num, tr, offset));
+					points.Add(ImportSpline.GetWaypoints(tr.gameObject.GetComponent<MeshFilter>().mesh, splinesPerMesh, tr, offset));
 				    worldOrientation.Add(new[] {m.RelatedNode.transform.right, m.RelatedNode.transform.up, m.RelatedNode.transform.forward});
 				}
 			}
