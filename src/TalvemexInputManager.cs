@@ -19,7 +19,7 @@ public class TalvemexInputManager : MonoBehaviour
 	private Vector3 begSwipePosition;
 	
 	private static float itemLockTime;
-	private static bool imteLockTimeEnabled;
+	private static bool itemLockTimeEnabled;
 	
 	public enum ESwipeDirection
 	{
@@ -58,7 +58,7 @@ public class TalvemexInputManager : MonoBehaviour
 	public static void LockAllItemForTime(float sec = 0.75f)
 	{
 		LockAllItems();
-		imteLockTimeEnabled = true;
+		itemLockTimeEnabled = true;
 		itemLockTime = sec;
 	}
 	/// <summary>
@@ -67,14 +67,14 @@ public class TalvemexInputManager : MonoBehaviour
 	/// </summary>
 	static void UpdataTimeLock()
 	{
-		if (!imteLockTimeEnabled) return;
+		if (!itemLockTimeEnabled) return;
 		
 		itemLockTime -= Time.unscaledDeltaTime;
 		
 		if (itemLockTime > 0) return;
 		
 		itemLockTime = 0;
-		imteLockTimeEnabled = false;
+		itemLockTimeEnabled = false;
 		
 		UnlockAllItems();
 	}
@@ -314,11 +314,11 @@ public class TalvemexInputManager : MonoBehaviour
 				break;
 		}
 
-		Touchable[] r = new Touchable[fullResultCount];
+		Touchable[] topTouchables = new Touchable[fullResultCount];
 		for (int i=0; i<fullResultCount; i++)
-			r[i] = returnTouchables[i];
+			topTouchables[i] = returnTouchables[i];
 
-		return r;
+		return topTouchables;
 	}
 	
 	public virtual void OnLockedItemClicked() {}

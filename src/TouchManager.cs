@@ -175,7 +175,7 @@ public class TouchManager {
 				ScreenPartTouched = GetTouchedScreenPart(TouchPosition);
 				
 				// Start swip change on first detection of the direction
-				if(lastSwipeDirection != this.SwipeDirection && lastSwipeDirection == 0){
+				if(lastSwipeDirection != this.SwipeDirection && lastSwipeDirection == SwipeDirection.None){
 					SwipeDirectionBegin = this.SwipeDirection;
 					// A swipe is no tap, so its Began waits for no double tap
 					DoubleTapTimer = 0.0f;
@@ -316,7 +316,7 @@ public class TouchManager {
 		
 		
 		/// <summary>
-		/// Gets the swipe direction of the current finger with one one access of movement.
+		/// Gets the swipe direction of the current finger with one axis of movement.
 		/// </summary>
 		/// <returns>
 		/// The swipe direction.
@@ -335,7 +335,7 @@ public class TouchManager {
 			endViewPort.x = touchPosition.x/Screen.width;
 			endViewPort.y = touchPosition.y/Screen.height;
 			
-			float screenSpectRatio = (float)Screen.width/(float)Screen.height;
+			float screenSpectRatio = (float)Screen.width/Screen.height;
 			
 			flickVector = endViewPort - beginViewPort;
 			flickDistance = flickVector.magnitude;
