@@ -98,7 +98,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
     /// Current linear speed of the player character.
     /// </summary>
     public float speed = 10.0f;
-    private float defaultSpeed;
+    private float speedBeforeDeath;
     public bool IsReseting;
     /// <summary>
     /// Whether the player survives the next fatal hit.
@@ -249,7 +249,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
     private bool IsDamaged;
     public bool IsDead;
     private float prevVerticalPosition;
-    private float _CurrentSpeed;
+    private float _targetSpeed;
     private float prevAngle;
     public bool IsUfoPlaying;
     private bool IsOnVirtualSpline;
@@ -276,8 +276,8 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
     public float getup(int p) {
         // up is centred on its middle element, so p may range from -Length/2 to +Length/2; e.g.
         // with 5 entries, p = -2 gives up[0].
-        int a = up.Length / 2;
-        return up[a + p];
+        int middle = up.Length / 2;
+        return up[middle + p];
     }
 
     private void Awake() {
@@ -324,7 +324,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
         orginalRotation = CharacterModelBox.localRotation;
         cameraDefaultRotation = Camera.main.transform.localRotation;
         pos = GetComponent<SplinePositioning>().position;
-        _CurrentSpeed = speed;
+        _targetSpeed = speed;
         // The player waits at speed 0; Update eases toward the stored speed once the game runs.
         speed = 0;
     }
@@ -398,7 +398,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
                 ImmportalParticles.Play();
                 // Stores the current speed so the speed ramp in Update gets back to it after
                 // respawn.
-                _CurrentSpeed = speed;
+                _targetSpeed = speed;
                 Respawn();
                 SingletonBehaviour<CharacterManager>.Instance.RemoveImmortal();
             } else {
@@ -414,7 +414,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
                 Hud.RemoveHeartBar();
                 Camera.main.GetComponent<SmoothFollow>().ShakeCamera(DeadthCameraShakeDistance);
                 // Keeps the speed from before death, then stops the player.
-                defaultSpeed = speed;
+                speedBeforeDeath = speed;
                 speed = 0;
             }
         }
@@ -535,8 +535,8 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
             // slowdown; 2.5 sets how fast both ease.
             float targetBoost = Camera.main.GetComponent<SmoothFollow>().SpeedLevel * boostSpeedUp;
             boostSpeed = Mathf.Lerp(boostSpeed, targetBoost, Time.deltaTime * 2.5f);
-            if (speed < _CurrentSpeed - 0.01f) {
-                speed = Mathf.Lerp(speed, _CurrentSpeed, Time.deltaTime * 2.5f);
+            if (speed < _targetSpeed - 0.01f) {
+                speed = Mathf.Lerp(speed, _targetSpeed, Time.deltaTime * 2.5f);
             }
         }
         // A reset ends on landing.
@@ -863,7 +863,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
                 if (!isJetPack && isGrounded && isRolling) {
                     isRolling = false;
                 }
-                if (IsDead && (UnityEngine.Object)CharacterModelBox != (UnityEngine.Object)SingletonBehaviour<CharacterManager>.Instance.UfoTrail) {
+                if (IsDead && CharacterModelBox != SingletonBehaviour<CharacterManager>.Instance.UfoTrail) {
                     CharacterModelBox.localPosition = Vector3.Slerp(CharacterModelBox.localPosition, Vector3.zero, Time.fixedDeltaTime * 5f);
                 }
             }
@@ -911,8 +911,8 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
     Vector3 GetDataAtDistance(ref SplineInfo data, ref MapNode mn, float distance, int splineNum = -1) {
         int spline = splineNum == -1 ? GetCurrentSpline() : splineNum;
         data = SplineManager.I[mn];
-        bool d;
-        return data.getPos(selectedGeometry, spline, distance, out d);
+        bool success;
+        return data.getPos(selectedGeometry, spline, distance, out success);
     }
     // Gets current data position.
     Vector3 GetCurrentData(ref SplineInfo data, ref MapNode mn, int splineNum = -1) {
@@ -940,11 +940,9 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
     }
     // Gets current rotation from data
     Quaternion GetCurrentRotation(ref SplineInfo data, ref MapNode mn, float distance, int splineNum = -1) {
-        Quaternion result = Quaternion.identity;
         data = SplineManager.I[mn];
         int spline = splineNum == -1 ? GetCurrentSpline() : splineNum;
-        result = data.getRotation(selectedGeometry, spline, distance, mn.RelatedNode.transform);
-        return result;
+        return data.getRotation(selectedGeometry, spline, distance, mn.RelatedNode.transform);
     }
     /// <summary>
     /// Gets the data of current spline.
@@ -1345,7 +1343,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
         splineSwap = false;
         ColliderHeight(true);
         // Keeps the running speed for later, then flies at a fixed 12.
-        _CurrentSpeed = speed;
+        _targetSpeed = speed;
         speed = 12f;
     }
 
@@ -1405,7 +1403,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
         ImmportalParticles.gameObject.SetActiveRecursively(true);
         SingletonBehaviour<CharacterManager>.Instance.PlayRespawnEffect();
         ImmportalParticles.Play();
-        _CurrentSpeed = speed;
+        _targetSpeed = speed;
         IsDead = false;
         Camera.main.GetComponent<SmoothFollow>().type = SmoothFollow.ECameraType.Standard;
         Respawn();
@@ -1414,7 +1412,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
         // Restarts at the base speed for the chosen difficulty, not the speed at death.
         speed = initSpeed[UserData.difficultyLevel];
         _defaultSpeed = speed;
-        _CurrentSpeed = speed;
+        _targetSpeed = speed;
     }
     /// <summary>
     /// Plays the death effect, hides the shadow and schedules the restart.
@@ -1437,7 +1435,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
         }
         IsUfoPlaying = false;
         if (Debug_Restart == true) {
-            _CurrentSpeed = _defaultSpeed;
+            _targetSpeed = _defaultSpeed;
             Respawn();
         } else {
             GameManager.LoadMenu();

@@ -104,20 +104,14 @@ public class SmoothFollow : MonoBehaviour
     { 
         bool ok = true;
         data = SplineManager.I[mn];
-        Vector3 pos = data.getPos(_player.selectedGeometry, _player.CameraLookAtSpline, _player.pos, out ok); 
-
-        return pos;
+        return data.getPos(_player.selectedGeometry, _player.CameraLookAtSpline, _player.pos, out ok);
     }
 
     Quaternion GetCurrentRotation(ref SplineInfo data, ref MapNode mn)
     {
-        Quaternion rot = Quaternion.identity;
-
         data = SplineManager.I[mn];
 
-        rot = data.getRotation(_player.selectedGeometry, _player.CameraLookAtSpline, _player.pos, mn.RelatedNode.transform);
-
-        return rot;
+        return data.getRotation(_player.selectedGeometry, _player.CameraLookAtSpline, _player.pos, mn.RelatedNode.transform);
     }
 
     /// <summary>
