@@ -119,7 +119,7 @@ public class AchievementSet
     /// <param name="global">Is achievement to mark done a global one - default false</param>
     public void SetDone(bool global = false)
     {
-        bool exists = true;
+        bool isLastOfKind = true;
         //Mark current one
         int active = global ? _activeGlobal : _activeLocal;
         Elements[active].Done = true;
@@ -129,12 +129,12 @@ public class AchievementSet
             if (Elements[i].Global == global)
             {
                 active = i;
-                exists = false;
+                isLastOfKind = false;
                 break;
             }
         }
         //We finished the iteration without finding element
-        if (exists)
+        if (isLastOfKind)
         {
             if (global)
             {

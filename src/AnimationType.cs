@@ -1,6 +1,6 @@
 using UnityEngine;
 
-//	This is a grouping for the rolovas are used
+//	The animations, grouped by where they are used
 public enum AnimationType
 {
 	//	Ground

@@ -158,7 +158,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
 
                 chosenCharacter.transform.localPosition = Vector3.zero;
                 chosenCharacter.transform.localRotation = Quaternion.identity;
-                chosenCharacter.transform.localScale = new Vector3(1, 1, 1);
+                chosenCharacter.transform.localScale = Vector3.one;
 
                 chosenCharacter.GetComponentInChildren<SkinnedMeshRenderer>().gameObject.layer = LayerMask.NameToLayer("Character");
             }
@@ -206,7 +206,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
             Hud.RemoveHeart();
         }
 
-        var Died = Life == 0 ? true : false;
+        var Died = Life == 0;
         Hud.UpdatePlayerStats(Died, Life, MaxLife);
         return !Died;
     }
@@ -321,9 +321,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
 
     public bool IsUfoPlaying()
     {
-        bool a = false;
-
-        return a;
+        return false;
     }
 
     /// <summary>
@@ -433,19 +431,19 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
 
        // Trails go on the ankle bones when they are found. If a bone is missing, that trail keeps
        // its old parent.
-       GameObject[] l = chosenCharacter.GetComponentsInChildren<Transform>().Where(t => t.gameObject.name.EndsWith("LLegAnkle")).Select(j => j.transform.gameObject).ToArray();
+       GameObject[] ankleBones = chosenCharacter.GetComponentsInChildren<Transform>().Where(t => t.gameObject.name.EndsWith("LLegAnkle")).Select(j => j.transform.gameObject).ToArray();
        
-       if (l.Length > 0)
+       if (ankleBones.Length > 0)
        {
-           TrailLeft.transform.parent = l[0].transform;
+           TrailLeft.transform.parent = ankleBones[0].transform;
            TrailLeft.transform.localPosition = Vector3.zero;
        }
         
-       l = chosenCharacter.GetComponentsInChildren<Transform>().Where(t => t.gameObject.name.EndsWith("RLegAnkle")).Select(j => j.transform.gameObject).ToArray();
+       ankleBones = chosenCharacter.GetComponentsInChildren<Transform>().Where(t => t.gameObject.name.EndsWith("RLegAnkle")).Select(j => j.transform.gameObject).ToArray();
 
-       if (l.Length > 0)
+       if (ankleBones.Length > 0)
        {
-           TrailRigt.transform.parent = l[0].transform;
+           TrailRigt.transform.parent = ankleBones[0].transform;
            TrailRigt.transform.localPosition = Vector3.zero;
        }
     }

@@ -17,7 +17,7 @@ public class CountDown : SingletonBehaviour<CountDown>
 
     public float fCountDownTimer = 0;
 
-    Vector3 vDefaultFontSize = Vector3.zero;
+    Vector3 vDefaultScale = Vector3.zero;
     Color TextMaterialColor;
 
     float _customDeltaTime = 0;
@@ -31,7 +31,7 @@ public class CountDown : SingletonBehaviour<CountDown>
     {
         CounterMesh = GetComponent<TextMesh>();
         TextMaterialColor = CounterMesh.renderer.sharedMaterial.GetColor("_Color");
-        vDefaultFontSize = CounterMesh.transform.localScale;
+        vDefaultScale = CounterMesh.transform.localScale;
         // An index equal to the array length means the countdown is idle.
         CountdownIndex = CountdownStrings.Length;
     }
@@ -106,7 +106,7 @@ public class CountDown : SingletonBehaviour<CountDown>
             CounterMesh.text = CountdownStrings[CountdownIndex];
             // Each entry grows from 1x to 2x its base scale and fades from fully opaque to clear
             // over its one second.
-            CounterMesh.transform.localScale = vDefaultFontSize + (vDefaultFontSize * (fCountDownTimer));
+            CounterMesh.transform.localScale = vDefaultScale + (vDefaultScale * (fCountDownTimer));
             TextMaterialColor.a = 1.0f - (Mathf.Clamp01(fCountDownTimer));
             // This writes to the shared material, so every object that uses it changes colour,
             // while Reset and Clean write to an instance copy.

@@ -20,7 +20,7 @@ public class CurvatureManager : SingletonBehaviour<CurvatureManager>
 	private List<Material> materials;
 	public float nextChangeTimer = 0;
 	public float nextHorizontalCurve = 0;
-	private float horizontalStartPosition = 0;
+	private float horizontalStepDirection = 0;
 	public float currentSpeed = 1;
 	
 	public bool DEBUG_UpdateCurve;
@@ -114,15 +114,15 @@ public class CurvatureManager : SingletonBehaviour<CurvatureManager>
 
 				// The step direction is -1 or +1, so offset.x moves toward the target and is
 				// snapped to it when it overshoots.
-				horizontalStartPosition = nextHorizontalCurve < offset.x? -1 : 1;
+				horizontalStepDirection = nextHorizontalCurve < offset.x? -1 : 1;
 			}
 
 			if (Math.Abs(nextHorizontalCurve - offset.x) > 0)
 			{
 				var t = Time.deltaTime*Parameters.ChangeCurveSpeed;
-				offset.x = Mathf.Lerp(offset.x, offset.x + horizontalStartPosition, t);
+				offset.x = Mathf.Lerp(offset.x, offset.x + horizontalStepDirection, t);
 
-				if (horizontalStartPosition == -1)
+				if (horizontalStepDirection == -1)
 				{
 					if (offset.x < nextHorizontalCurve)
 					{

@@ -43,8 +43,8 @@ public class DeathCounter : MonoBehaviour
 		if (_panelShowTimer > 0)
 		{
 			_panelShowTimer -= Time.deltaTime;
-			float val = 1 - _panelShowTimer/panelShowTime;
-			localPosition.y = Mathf.Lerp(hideOffset, showOffset, Mathf.Sin ((float)Math.PI / 2 * (val)));
+			float progress = 1 - _panelShowTimer/panelShowTime;
+			localPosition.y = Mathf.Lerp(hideOffset, showOffset, Mathf.Sin ((float)Math.PI / 2 * (progress)));
 			transform.localPosition = localPosition;
 
 			if (_panelShowTimer <= 0)

@@ -25,27 +25,27 @@ public class GeneratorBox :MonoBehaviour {
 		Mesh localMesh = GetComponentInChildren<MeshFilter>().sharedMesh;
 		
 		// Start and end are the two z faces of the mesh bounds after scale and rotation.
-		Vector3 localStart = transform.position - transform.rotation
+		Vector3 start = transform.position - transform.rotation
 			* new Vector3(0.0f, 0.0f, transform.localScale.z * localMesh.bounds.size.z / 2.0f);
 		
-		Vector3 localEnd = transform.position + transform.rotation
+		Vector3 end = transform.position + transform.rotation
 			* new Vector3(0.0f, 0.0f, transform.localScale.z * localMesh.bounds.size.z / 2.0f);
 		
 		float progress = GetProgress(coinNumber);
 		
-		Vector3 localPosition = Vector3.zero;
+		Vector3 position = Vector3.zero;
 		
 		switch (type)
 		{
 		case ECoinPresetType.STRAIGHT:
 			{
-				localPosition = Vector3.Lerp(localStart, localEnd, progress);
+				position = Vector3.Lerp(start, end, progress);
 				break;
 			}
 		case ECoinPresetType.JUMP:
 			{
 				// Arc peaks in the middle at half the box height and is zero at both ends.
-				localPosition = Vector3.Lerp(localStart, localEnd, progress)
+				position = Vector3.Lerp(start, end, progress)
 					+ transform.rotation
 						* (Vector3.up *
 								Mathf.Sin( Mathf.PI * progress)
@@ -56,7 +56,7 @@ public class GeneratorBox :MonoBehaviour {
 			{
 				// numberOfWaves counts half sine periods over the length; phase shifts the wave
 				// sideways.
-				localPosition = Vector3.Lerp(localStart, localEnd, progress)
+				position = Vector3.Lerp(start, end, progress)
 					+ transform.rotation
 						* (Vector3.right *
 								Mathf.Sin( Mathf.PI * progress * numberOfWaves + phase)
@@ -66,13 +66,13 @@ public class GeneratorBox :MonoBehaviour {
 		default:
 			{
 				// Unknown types put the coin at the world origin.
-				localPosition = Vector3.zero;
+				position = Vector3.zero;
 				break;
 			}
 		}
-		if(allignToLine) localPosition = nearestLine(localPosition);
+		if(allignToLine) position = nearestLine(position);
 		
-		return localPosition;
+		return position;
 
 	}
 	
