@@ -75,7 +75,7 @@ public class MenuAchivments : SingletonBehaviour<MenuAchivments> {
 			for(int i=0; i<Achivments.Length; i++)
 				Achivments[i].gameObject.SetActive(false); 
 			
-			((MenuPanelManager)GetComponentInChildren<MenuPanelManager>()).enabled = false;
+			GetComponentInChildren<MenuPanelManager>().enabled = false;
 		}	
 	}
 	

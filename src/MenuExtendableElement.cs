@@ -24,7 +24,7 @@ public class MenuExtendableElement : MenuButton
 	}
 
     private Vector3 startPosition = Vector3.zero;
-    private float timeSinceTouch = 0;
+    private float touchStartTime = 0;
 
 	void Update () 
     {
@@ -40,7 +40,7 @@ public class MenuExtendableElement : MenuButton
     public override void OnTouch(Vector3 position)
     {
         startPosition = position;
-        timeSinceTouch = Time.time;
+        touchStartTime = Time.time;
     }
 
     public override void OnTouchEnd(Vector3 position)

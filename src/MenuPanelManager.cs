@@ -90,17 +90,17 @@ public class MenuPanelManager : MonoBehaviour
                 break;
             }
         }
-        int oldEnlargeIndex = EnlargedElementIndex;
+        int toShowIndex = EnlargedElementIndex;
         if (toHideIndex == EnlargedElementIndex)
             EnlargedElementIndex = -1;
         Transform toHideObjectElements = null; 
         // Every element needs a child named "Extendable"; it holds the contents that are scaled
         // and faded.
-        Transform toShowObjectElements = Elements[oldEnlargeIndex].FindChild("Extendable");
+        Transform toShowObjectElements = Elements[toShowIndex].FindChild("Extendable");
         float hideElementOriginZ = 0;
         float hideElementStartSize = 0;
         float showElementOriginZ = toShowObjectElements.localPosition.z;
-        float showElementStartSize = Elements[oldEnlargeIndex].GetComponent<MenuExtendableElement>().ElementSize.z;
+        float showElementStartSize = Elements[toShowIndex].GetComponent<MenuExtendableElement>().ElementSize.z;
 
         MeshRenderer[] renderersToShow = toShowObjectElements.GetComponentsInChildren<MeshRenderer>();
         MeshRenderer[] renderersToHide = null; 
@@ -155,12 +155,12 @@ public class MenuPanelManager : MonoBehaviour
 
             // When the same element was tapped again, only the hide branch runs and it is not
             // expanded again.
-            if (toHideIndex != oldEnlargeIndex)
+            if (toHideIndex != toShowIndex)
             {
-                _morhps[oldEnlargeIndex].SetAttributeProgress(ratio, 0);
+                _morhps[toShowIndex].SetAttributeProgress(ratio, 0);
                 toShowObjectElements.localScale = new Vector3(toShowObjectElements.localScale.x, toShowObjectElements.localScale.y, ratio);
                 toShowObjectElements.localPosition = new Vector3(toShowObjectElements.localPosition.x, toShowObjectElements.localPosition.y,
-                    showElementOriginZ + (showElementStartSize - Elements[oldEnlargeIndex].GetComponent<MenuExtendableElement>().ElementSize.z));
+                    showElementOriginZ + (showElementStartSize - Elements[toShowIndex].GetComponent<MenuExtendableElement>().ElementSize.z));
 
                 foreach (var meshRenderer in renderersToShow)
                 {

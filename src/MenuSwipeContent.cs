@@ -124,9 +124,8 @@ public class MenuSwipeContent : Touchable
     {
         // The goal is negated: to bring an element at local z into view, the content moves the
         // opposite way.
-        float goalPosition = -z;
         StopCoroutine("AnimatetoPosition");
-        StartCoroutine("AnimatetoPosition", goalPosition);
+        StartCoroutine("AnimatetoPosition", -z);
     }
 
     private IEnumerator AnimatetoPosition(float z)

@@ -27,8 +27,8 @@ public class MovingObstacle : MonoBehaviour
 	public float resetTime = 3f;
 
 	public Animation charAnimation;
-	private float objectToCameraDistance;
-	private float cameraTimeToGoal;
+	private float playerToEndPointDistance;
+	private float playerTimeToGoal;
 	private float playerStartSpeed;
 	private bool IsInit = true;
 
@@ -87,15 +87,15 @@ public class MovingObstacle : MonoBehaviour
 		}
 		if (!IsEnabled) {
 			if (IsAwake) {
-				objectToCameraDistance = (EndPoint.position - PlayerMove.Instance.movableTargetOnSpline).magnitude;
+				playerToEndPointDistance = (EndPoint.position - PlayerMove.Instance.movableTargetOnSpline).magnitude;
 				if (PlayerMove.Instance.speed > 0f) {
-					cameraTimeToGoal = objectToCameraDistance / PlayerMove.Instance.speed;
+					playerTimeToGoal = playerToEndPointDistance / PlayerMove.Instance.speed;
 				} else {
-					cameraTimeToGoal = float.MaxValue;
+					playerTimeToGoal = float.MaxValue;
 				}
 				// Movement begins once the player would reach the end point sooner than the
 				// obstacle could.
-				if (cameraTimeToGoal < objectTimeToGoal) {
+				if (playerTimeToGoal < objectTimeToGoal) {
 					playerStartSpeed = PlayerMove.Instance.speed;
 					IsEnabled = true;
 				}
@@ -114,11 +114,11 @@ public class MovingObstacle : MonoBehaviour
 						objectVelocity += PlayerMove.Instance.speed - playerStartSpeed;
 						playerStartSpeed = PlayerMove.Instance.speed;
 					}
-					objectToCameraDistance = (EndPoint.position - PlayerMove.Instance.movableTargetOnSpline).magnitude;
+					playerToEndPointDistance = (EndPoint.position - PlayerMove.Instance.movableTargetOnSpline).magnitude;
 					if (PlayerMove.Instance.speed > 0f) {
-						cameraTimeToGoal = objectToCameraDistance / PlayerMove.Instance.speed;
+						playerTimeToGoal = playerToEndPointDistance / PlayerMove.Instance.speed;
 					} else {
-						cameraTimeToGoal = float.MaxValue;
+						playerTimeToGoal = float.MaxValue;
 					}
 		
 					endPointDistance = EndPoint.localPosition.z - _object.localPosition.z;
@@ -127,7 +127,7 @@ public class MovingObstacle : MonoBehaviour
 						// Scales velocity so the obstacle covers its remaining z distance in the
 						// player's remaining time: 4 units left, player 20 away at speed 10 gives
 						// 2 per second.
-						objectVelocity = endPointDistance * PlayerMove.Instance.speed / objectToCameraDistance;
+						objectVelocity = endPointDistance * PlayerMove.Instance.speed / playerToEndPointDistance;
 					}
 					_object.position += (EndPoint.position - _object.position).normalized * objectVelocity * Time.deltaTime;
 
