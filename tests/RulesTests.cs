@@ -6,7 +6,7 @@ using static Tests.Play;
 
 namespace Tests
 {
-    /// <summary>The rules, branches and error paths that the jobs rest on.</summary>
+    /// <summary>The rules, branches and error paths that the menu and run tests rest on.</summary>
     public class RulesTests
     {
         // ------------------------------------------------------------------ saved game and items

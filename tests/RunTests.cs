@@ -4,8 +4,8 @@ using static Tests.Play;
 
 namespace Tests
 {
-    /// <summary>The jobs of a run, one test each.</summary>
-    public class RunJobsTests
+    /// <summary>What a run does, one test each.</summary>
+    public class RunTests
     {
         [Fact]
         public void Play_hides_the_menu_runs_the_camera_intro_and_shows_the_hud()

@@ -5,8 +5,8 @@ using static Tests.Play;
 
 namespace Tests
 {
-    /// <summary>The jobs of the loading screen and the menu, one test each.</summary>
-    public class MenuJobsTests
+    /// <summary>What the loading screen and the menu do, one test each.</summary>
+    public class MenuTests
     {
         [Fact]
         public void Loading_holds_at_100_percent_until_a_tap()
@@ -194,7 +194,7 @@ namespace Tests
             Menu(() =>
             {
                 AchievementLibrary.Load();
-                SingletonBehaviourScore(Achievement.EAchivmentType.Coins, 50);
+                RecordProgress(Achievement.EAchivmentType.Coins, 50);
             });
             Do("tap achievements_button");
             string shown = Do("show");
@@ -206,7 +206,7 @@ namespace Tests
         }
 
         /// <summary>Progress as a run makes it, through the scene's ScoreScript.</summary>
-        static void SingletonBehaviourScore(Achievement.EAchivmentType type, int value)
+        static void RecordProgress(Achievement.EAchivmentType type, int value)
         {
             GameObject go = new GameObject("score");
             go.AddComponent<ScoreScript>().OnAchivment(type, true, value);
