@@ -17,32 +17,32 @@ namespace Example
         /// <summary>Runs one command line; returns false when the line is not a command.</summary>
         public static bool Execute(string line, TextWriter output)
         {
-            string[] w = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-            if (w.Length == 0 || w[0].StartsWith("#"))
+            string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
                 return true;
             try
             {
-                switch (w[0])
+                switch (words[0])
                 {
                     case "tap":
-                        Tap(ScreenPointOf(w[1]));
+                        Tap(ScreenPointOf(words[1]));
                         return true;
                     case "drag":
-                        Drag(ScreenPointOf(w[1]), new Vector2(float.Parse(w[2], Inv), float.Parse(w[3], Inv)), 6);
+                        Drag(ScreenPointOf(words[1]), new Vector2(float.Parse(words[2], Inv), float.Parse(words[3], Inv)), 6);
                         return true;
                     case "swipe":
-                        Swipe(w[1]);
+                        Swipe(words[1]);
                         return true;
                     case "doubletap":
                         Tap(Centre);
                         Tap(Centre);
                         return true;
                     case "key":
-                        Host.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
+                        Host.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
                         Host.Frame();
                         return true;
                     case "wait":
-                        Host.Run(float.Parse(w[1], Inv));
+                        Host.Run(float.Parse(words[1], Inv));
                         return true;
                     case "show":
                         Show(output);
@@ -54,7 +54,7 @@ namespace Example
                 output.WriteLine("error: " + e.Message);
                 return true;
             }
-            output.WriteLine("error: unknown command " + w[0]);
+            output.WriteLine("error: unknown command " + words[0]);
             return false;
         }
 

@@ -46,17 +46,17 @@ namespace UnityEngine
             found = null;
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
             {
-                MethodInfo none = null, one = null;
+                MethodInfo noArg = null, withArg = null;
                 foreach (var m in t.GetMethods(Flags))
                 {
                     if (m.Name != name || m.IsGenericMethodDefinition) continue;
                     int n = m.GetParameters().Length;
-                    if (n == 0 && none == null) none = m;
-                    else if (n == 1 && one == null) one = m;
+                    if (n == 0 && noArg == null) noArg = m;
+                    else if (n == 1 && withArg == null) withArg = m;
                 }
-                if (none != null || one != null)
+                if (noArg != null || withArg != null)
                 {
-                    found = new MessageMethod { Method = none ?? one, NoArg = none, WithArg = one };
+                    found = new MessageMethod { Method = noArg ?? withArg, NoArg = noArg, WithArg = withArg };
                     break;
                 }
             }

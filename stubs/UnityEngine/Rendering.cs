@@ -193,8 +193,7 @@ namespace UnityEngine
 
         internal override Object CloneAsset()
         {
-            var m = new Material(this);
-            return m;
+            return new Material(this);
         }
     }
 
