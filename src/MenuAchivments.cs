@@ -48,7 +48,7 @@ public class MenuAchivments : SingletonBehaviour<MenuAchivments> {
 					if(CountInfo!=null){
 						// Global progress as a whole percentage clamped to 0..100; 30 of 120 shows
 						// 25%.
-						CountInfo.text =  Mathf.Clamp((int)((float)AchievementLibrary.dict[currentMission[i,0]].GlobalValue/(float)achi.MaxValue*100),0,100) + "%";
+						CountInfo.text =  Mathf.Clamp((int)((float)AchievementLibrary.dict[currentMission[i,0]].GlobalValue/achi.MaxValue*100),0,100) + "%";
 						CountInfo = null;
 					}
 					
@@ -98,7 +98,7 @@ public class MenuAchivments : SingletonBehaviour<MenuAchivments> {
 				
 				if(achi.Global){
 					if(CountInfo!=null){
-						CountInfo.text =  Mathf.Clamp((int)((float)setArray[i].GlobalValue/(float)achi.MaxValue*100),0,100) + "%";
+						CountInfo.text =  Mathf.Clamp((int)((float)setArray[i].GlobalValue/achi.MaxValue*100),0,100) + "%";
 						CountInfo = null;
 					}
 					
